@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class UIGameRevive : MonoBehaviour
+{
+	/// <summary>
+	/// Same key as UIGameScore1.
+	/// </summary>
+	public const string wmKey = "UIGameOver";
+
+	UILevelManager levelManager;
+
+	public UIButton uiRevive;
+
+	// Use this for initialization
+	void Start ()
+	{
+		levelManager = UISceneManager.FindObject ("UILevelManager") as UILevelManager;
+		uiRevive.isEnabled = true;
+	}
+
+	public void Show ()
+	{
+		gameObject.SetActive (true);
+	}
+
+	public void OnClickRevive ()
+	{
+		gameObject.SetActive (false);
+		// Reviving starts a new game through the level manager.
+		levelManager.NewGame ();
+	}
+
+	public void OnClickCancel ()
+	{
+		gameObject.SetActive (false);
+		levelManager.CancelRevive ();
+	}
+}

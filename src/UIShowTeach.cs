@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour; it only lives on its object as a component.
+/// </summary>
+public class UIShowTeach : MonoBehaviour {
+	// Use this for initialization
+	void Start ()
+	{
+        
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	    
+	}
+}
