@@ -102,7 +102,7 @@ public class GameData
 	{
 		lang = (LangType)PlayerPrefs.GetInt("GameData.lang", (int)LangType.cn);
 		// Stored values out of range fall back to cn.
-		if (lang <= 0 || lang >= LangType.count) lang = LangType.cn;
+		if (lang <= 0 || lang >= LangType.Count) lang = LangType.cn;
 	}
 
 	public static int CountStageStar()

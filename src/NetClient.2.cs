@@ -14,6 +14,9 @@ public enum ClientEventID
     PingOK = 5,
 }
 
+//连接事件回调
+public delegate void EventHandle();
+
 //接收回调
 public delegate void PackHandle(ref com.lanleto.proto.MsgHead Head, object msg);
 

@@ -27,7 +27,7 @@ public class StringTable
 		{
 			if (re.Tag.Equals("RECORD"))
 			{
-				string[] data = new string[(int)LangType.count];
+				string[] data = new string[(int)LangType.Count];
 				string key = re.Attribute("key");
 				data[(int)LangType.cn] = re.Attribute("value_cn");
 				data[(int)LangType.en] = re.Attribute("value_en");

@@ -30,29 +30,29 @@ public class UIEntityGroup : MonoBehaviour
 		{ (int)BoxType.scissor, (int)PropType.none },
 		{ (int)BoxType.rock, (int)PropType.none },
 		{ (int)BoxType.paper, (int)PropType.none },
-		{ (int)BoxType.none, (int)PropType.strawberry1 },
-		{ (int)BoxType.none, (int)PropType.strawberry2 },
-		{ (int)BoxType.none, (int)PropType.strawberry3 },
-		{ (int)BoxType.none, (int)PropType.watermelon1 },
-		{ (int)BoxType.none, (int)PropType.watermelon2 },
-		{ (int)BoxType.none, (int)PropType.watermelon3 },
-		{ (int)BoxType.none, (int)PropType.pineapple1 },
-		{ (int)BoxType.none, (int)PropType.pineapple2 },
-		{ (int)BoxType.none, (int)PropType.pineapple3 },
-		{ (int)BoxType.none, (int)PropType.hourglass },
-		{ (int)BoxType.none, (int)PropType.watch },
+		{ (int)BoxType.none, (int)PropType.biscuit },
+		{ (int)BoxType.none, (int)PropType.milk },
+		{ (int)BoxType.none, (int)PropType.hamSausage },
+		{ (int)BoxType.none, (int)PropType.can },
+		{ (int)BoxType.none, (int)PropType.tennisBall },
+		{ (int)BoxType.none, (int)PropType.slipper },
+		{ (int)BoxType.none, (int)PropType.frisbee },
+		{ (int)BoxType.none, (int)PropType.football },
+		{ (int)BoxType.none, (int)PropType.chicken },
+		{ (int)BoxType.none, (int)PropType.mop },
+		{ (int)BoxType.none, (int)PropType.sock },
 		{ (int)BoxType.none, (int)PropType.bone },
 	};
 
 	/// <summary>
-	/// Weight and hand pairs for GameLogic.RandomOne; the hand value is cast straight to BoxType,
-	/// so the two enums must line up.
+	/// Weight and box type pairs for GameLogic.RandomOne; the value is cast to BoxType, and unknow
+	/// is the question-mark box that SureBoxType resolves.
 	/// </summary>
 	int[,] handRandomList = new int[,] {
-		{ 30, (int)HandType.strokenScissor },
-		{ 30, (int)HandType.strokenRock },
-		{ 30, (int)HandType.strokenPaper },
-		{ 10, (int)HandType.strokenTwo },
+		{ 30, (int)BoxType.scissor },
+		{ 30, (int)BoxType.rock },
+		{ 30, (int)BoxType.paper },
+		{ 10, (int)BoxType.unknow },
 	};
 
 	/// <summary>

@@ -71,7 +71,7 @@ public class UIPlayerHP : MonoBehaviour
 			return;
 		}
 		
-		if (GameLogic.gameStatus == GameStatus.gameStarting)
+		if (GameLogic.gameStatus == GameStatus.gameStart)
 		{
 			oldHP = GameLogic.HP;
 		}

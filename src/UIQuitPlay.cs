@@ -9,7 +9,7 @@ public class UIQuitPlay : MonoBehaviour
 	
 	void Update ()
 	{
-		if (SysUtils.IsQuitKey())
+		if (UIUtils.IsBackKey())
 		{
 			QuitPlay();
 		}

@@ -71,7 +71,7 @@ public class UIRankingList : MonoBehaviour {
                 continue;
             }
             item.gameObject.SetActive(true);
-            StageRankingInfo rankInfo = accInfo.stageRankList[curIndex];
+            NPStageRankingInfo rankInfo = accInfo.stageRankList[curIndex];
             // Only the top three overall positions get a cup sprite, so cups show only on the
             // first page.
             switch (curIndex) {
@@ -117,7 +117,7 @@ public class UIRankingList : MonoBehaviour {
                 continue;
             }
             item.gameObject.SetActive(true);
-            ChallengeRankingInfo rankInfo = accInfo.challengeRankList[curIndex];
+            NPChallengeRankingInfo rankInfo = accInfo.challengeRankList[curIndex];
             switch (curIndex) {
                 case 0:
                     item.cup.spriteName = "Cup1";
