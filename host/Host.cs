@@ -1,0 +1,139 @@
+// The start: the commands of the run (wait, tap, key, click, set, drag, show) and the path lookup.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+public static class Host
+{
+	const int framesPerSecond = 30;
+
+	/// <summary>Sets the paths and the server address, registers the scenes and prefabs, loads the scene and runs its first frame.</summary>
+	public static void Start(string scene, string save, string assets, string server)
+	{
+		Engine.Reset(Path.GetFullPath(assets), Path.GetFullPath(save));
+		if (server != null)
+		{
+			string[] parts = server.Split(':');
+			PlayerPrefs.SetString("GameClient.address", parts[0]);
+			if (parts.Length > 1) PlayerPrefs.SetInt("GameClient.port", int.Parse(parts[1]));
+		}
+		Scenes.Register();
+		Engine.LoadScene(scene);
+		Engine.RunFrame();
+	}
+
+	public static void Run(string line)
+	{
+		string[] w = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		switch (w[0])
+		{
+		case "wait":
+			Wait(float.Parse(w[1], CultureInfo.InvariantCulture));
+			return;
+		case "tap":
+			Engine.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
+			break;
+		case "key":
+			Engine.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
+			break;
+		case "click":
+			GameObject target = Find(w[1]);
+			UIButton button = target.GetComponent<UIButton>();
+			if (button != null && !button.isEnabled)
+			{
+				Console.WriteLine("click refused: " + w[1] + " is disabled");
+				return;
+			}
+			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			break;
+		case "set":
+			GameObject field = Find(w[1]);
+			UIInput input = field.GetComponent<UIInput>();
+			if (input != null) input.value = w.Length > 2 ? w[2] : "";
+			else field.GetComponent<UISlider>().value = float.Parse(w[2], CultureInfo.InvariantCulture);
+			break;
+		case "drag":
+			Find(w[1]).GetComponent<UIScrollView>().Drag(float.Parse(w[2], CultureInfo.InvariantCulture));
+			break;
+		case "show":
+			foreach (GameObject o in Engine.roots) Show(o.transform, o.name, w.Length > 1 ? w[1] : "");
+			return;
+		default:
+			Console.WriteLine("? unknown command: " + w[0]);
+			return;
+		}
+		Engine.RunFrame();
+	}
+
+	public static void Wait(float seconds)
+	{
+		for (int i = Mathf.RoundToInt(seconds * framesPerSecond); i > 0 && !Engine.hasQuit; i--) Engine.RunFrame();
+	}
+
+	/// <summary>The active object at a path of names, such as Play/levelManager/gamePause.</summary>
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		foreach (GameObject o in Engine.roots)
+		{
+			if (o.name != names[0] || !o.activeSelf) continue;
+			Transform t = o.transform;
+			for (int i = 1; i < names.Length && t != null; i++) t = Child(t, names[i]);
+			if (t != null) return t.gameObject;
+		}
+		throw new ArgumentException("no active object at " + path);
+	}
+
+	static Transform Child(Transform t, string name)
+	{
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform c = t.GetChild(i);
+			if (c.gameObject.name == name && c.gameObject.activeSelf) return c;
+		}
+		return null;
+	}
+
+	// Each active object: its path, its screen position through the main camera, and its text or sprite name.
+	static void Show(Transform t, string path, string prefix)
+	{
+		if (!t.gameObject.activeSelf) return;
+		if (path.StartsWith(prefix) || prefix.StartsWith(path))
+		{
+			if (path.StartsWith(prefix))
+			{
+				StringBuilder sb = new StringBuilder(path);
+				Camera cam = Camera.main;
+				if (cam != null)
+				{
+					Vector3 p = cam.WorldToScreenPoint(t.position);
+					sb.Append(" (" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")");
+				}
+				string text = Text(t.gameObject);
+				if (!string.IsNullOrEmpty(text)) sb.Append(" " + text);
+				Console.WriteLine(sb.ToString());
+			}
+			for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), path + "/" + t.GetChild(i).gameObject.name, prefix);
+		}
+	}
+
+	static string Text(GameObject o)
+	{
+		UILabel label = o.GetComponent<UILabel>();
+		if (label != null) return "\"" + label.text + "\"";
+		tk2dTextMesh mesh = o.GetComponent<tk2dTextMesh>();
+		if (mesh != null) return "\"" + mesh.text + "\"";
+		UIInput input = o.GetComponent<UIInput>();
+		if (input != null) return "[" + input.value + "]";
+		UISprite sprite = o.GetComponent<UISprite>();
+		if (sprite != null) return sprite.spriteName;
+		tk2dSprite spr = o.GetComponent<tk2dSprite>();
+		if (spr != null) return spr.spriteName;
+		UIButton button = o.GetComponent<UIButton>();
+		if (button != null && !button.isEnabled) return "(disabled)";
+		return null;
+	}
+}
