@@ -26,8 +26,8 @@ public class UIGameRevive : MonoBehaviour
 	public void OnClickRevive ()
 	{
 		gameObject.SetActive (false);
-		// Reviving starts a new game through the level manager.
-		levelManager.NewGame ();
+		// Reviving keeps the run: the level manager puts the player back with fresh HP.
+		levelManager.SureRevive ();
 	}
 
 	public void OnClickCancel ()
