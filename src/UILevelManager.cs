@@ -1388,6 +1388,8 @@ public class UILevelManager : MonoBehaviour
 				if(group.topBox == null)
 				{
 					group.CreateBox(0,BoxType.empty,PropType.none);
+					// Drops the shown views, so the refresh below shows the new box too.
+					group.Hide();
 				}
 				SetPlayerXY(GameLogic.guideX,GetTop(GameLogic.guideX));
 				RefreshEntityGroup();
