@@ -97,7 +97,7 @@ public static class Host
 		return null;
 	}
 
-	// Each active object: its path, its screen position through the main camera, and its text or sprite name.
+	// Each active object under the prefix: its path, its screen position through the main camera, and its text or sprite name.
 	static void Show(Transform t, string path, string prefix)
 	{
 		if (!t.gameObject.activeSelf) return;
@@ -109,7 +109,9 @@ public static class Host
 				Camera cam = Camera.main;
 				if (cam != null)
 				{
-					Vector3 p = cam.WorldToScreenPoint(t.position);
+					// An object with a collider is shown at the collider's centre, where a tap meets it.
+					Collider col = t.gameObject.GetComponent<Collider>();
+					Vector3 p = cam.WorldToScreenPoint(col == null ? t.position : t.position + Vector3.Scale(t.lossyScale, col.center));
 					sb.Append(" (" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")");
 				}
 				string text = Text(t.gameObject);

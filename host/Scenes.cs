@@ -335,7 +335,8 @@ public static class Scenes
 		field.transform.localScale = new Vector3(0.75f, 0.75f, 1);
 		editor.unitDisplay = Add<UnitDisplay>(field, "unitDisplay").gameObject;
 
-		Box(Make<LevelUnit>(field, "unitSample").gameObject, 0, 40, 80, 80);
+		editor.unitSample = Make<LevelUnit>(field, "unitSample").gameObject;
+		Box(editor.unitSample, 0, 40, 80, 80);
 
 		editor.guideText = Add<UIInput>(editor.gameObject, "guideText");
 		UnitSelector selector = Add<UnitSelector>(editor.gameObject, "unitSelector");
