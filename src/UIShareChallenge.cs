@@ -42,7 +42,7 @@ public class UIShareChallenge : MonoBehaviour
 		GameClient gameClient = GameClient.instance;
 		AccountInfo account = gameClient.GetAccountInfo();
 		uiShowName.text = account.showName;
-		uiOrderID.text = account.myChallengeOrderID.ToString();
+		uiOrderID.text = (account.myChallengeOrderID + 1).ToString();
 		uiScore.text = account.myChallengeScore.ToString();
 	}
 	
