@@ -9,6 +9,9 @@ public static class Host
 {
 	const int framesPerSecond = 30;
 
+	/// <summary>Frames keep to the clock, 30 a second, as the engine runs them; off, they run as fast as they can.</summary>
+	public static bool paced;
+
 	/// <summary>Sets the paths and the server address, registers the scenes and prefabs, loads the scene and runs its first frame.</summary>
 	public static void Start(string scene, string save, string assets, string server)
 	{
@@ -65,12 +68,19 @@ public static class Host
 			Console.WriteLine("? unknown command: " + w[0]);
 			return;
 		}
-		Engine.RunFrame();
+		Frame();
 	}
 
 	public static void Wait(float seconds)
 	{
-		for (int i = Mathf.RoundToInt(seconds * framesPerSecond); i > 0 && !Engine.hasQuit; i--) Engine.RunFrame();
+		for (int i = Mathf.RoundToInt(seconds * framesPerSecond); i > 0 && !Engine.hasQuit; i--) Frame();
+	}
+
+	static void Frame()
+	{
+		DateTime due = DateTime.UtcNow.AddSeconds(1.0 / framesPerSecond);
+		Engine.RunFrame();
+		if (paced && due > DateTime.UtcNow) System.Threading.Thread.Sleep(due - DateTime.UtcNow);
 	}
 
 	/// <summary>The active object at a path of names, such as Play/levelManager/gamePause.</summary>

@@ -18,6 +18,7 @@ public static class Program
 			default: scene = args[i]; break;
 			}
 		}
+		Host.paced = true;
 		Host.Start(scene, save, assets, server);
 		string line;
 		while (!UnityEngine.Engine.hasQuit && (line = Console.ReadLine()) != null)
