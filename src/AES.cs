@@ -4,8 +4,8 @@ using System.Text;
 // 消息体加解密（AES-128 CBC），客户端和服务器用同一组固定的密钥和向量。
 static class AES
 {
-	static readonly byte[] key = Encoding.ASCII.GetBytes("JumpDog#NetKey16");
-	static readonly byte[] iv = Encoding.ASCII.GetBytes("JumpDog#NetIV016");
+	static readonly byte[] key = Encoding.ASCII.GetBytes("NetClient#AESKey");
+	static readonly byte[] iv = Encoding.ASCII.GetBytes("NetClient#AES-IV");
 
 	/// <summary>
 	/// A null or empty array comes back as it is, so a message with no body stays without one.

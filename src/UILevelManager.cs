@@ -124,6 +124,7 @@ public class UILevelManager : MonoBehaviour
 			UpdateRebuild();
 			break;
 		case GameStatus.gamePassLevel:
+			UpdatePassLevel();
 			break;
 		case GameStatus.gameRevive:
 			UpdateRevive();
