@@ -64,7 +64,6 @@ namespace UnityEngine
 			prefabs.Clear();
 			touching.Clear();
 			touchingPairs.Clear();
-			Resources.cache.Clear();
 			mouseOver = null;
 			pendingLevel = null;
 			hasQuit = false;

@@ -65,7 +65,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	// No renderer draws here, so pixels read from the screen are blank.
 	public class Texture2D : Object

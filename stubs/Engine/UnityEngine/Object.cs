@@ -233,7 +233,7 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
-		public Transform root
+		internal Transform root
 		{
 			get
 			{

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static int height { get { return 640; } }
 	}
 
-	public enum KeyCode { None, Backspace = 8, Escape = 27 }
+	public enum KeyCode { Backspace = 8, Escape = 27 }
 
 	public static class Input
 	{
@@ -36,7 +36,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { WindowsEditor, WindowsPlayer, Android }
 
 	public static class Application
 	{
@@ -59,25 +59,18 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-
 		// A registered prefab, else a file under dataPath/Resources: .xml/.txt as text, .wav as a clip.
 		public static Object Load(string path)
 		{
 			GameObject prefab;
 			if (Engine.prefabs.TryGetValue(path, out prefab)) return prefab;
-			Object found;
-			if (cache.TryGetValue(path, out found)) return found;
+			Object found = null;
 			string file = Path.Combine(Application.dataPath, "Resources", path);
 			if (File.Exists(file + ".xml") || File.Exists(file + ".txt"))
 				found = new TextAsset { text = File.ReadAllText(File.Exists(file + ".xml") ? file + ".xml" : file + ".txt") };
 			else if (File.Exists(file + ".wav"))
 				found = AudioClip.FromWav(file + ".wav");
-			if (found != null)
-			{
-				found.name = Path.GetFileName(path);
-				cache[path] = found;
-			}
+			if (found != null) found.name = Path.GetFileName(path);
 			return found;
 		}
 	}
@@ -141,7 +134,6 @@ namespace UnityEngine
 			return Get(key) ?? defaultValue;
 		}
 
-		public static bool HasKey(string key) { return Get(key) != null; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value.Replace('\n', ' ')); }
