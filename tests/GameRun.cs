@@ -43,6 +43,8 @@ public static class GameRun
 	/// <summary>Starts the scene; returns the new save folder.</summary>
 	public static string Start(string scene, string server = null, string assets = null, string save = null)
 	{
+		// The last run ends first, so its objects save their own state into their own folder.
+		Engine.Reset(Path.Combine(Root, "src"), Path.GetTempPath());
 		foreach (KeyValuePair<FieldInfo, object> f in launch) f.Key.SetValue(null, Copy(f.Value));
 		save = save ?? Directory.CreateTempSubdirectory("save").FullName;
 		Host.Start(scene, save, assets ?? Path.Combine(Root, "src"), server);
