@@ -594,6 +594,13 @@ public class NetClient
 
                 //接收数据
                 int len = mSession.mSocket.EndReceive(ar);
+                if (len <= 0 && !IsBeginClose())
+                {
+                    // The server closed the connection: reading again would only return 0 again.
+                    mSession.mSocket.Close();
+                    mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectClose));
+                    return;
+                }
                 if (len > 0)
                 {
                     /**解析包通知**/

@@ -102,6 +102,22 @@ public class NetworkTests : IDisposable
 		Assert.True(Until("ConnectFail"));
 	}
 
+	[Fact]
+	public void ServerHangingUpEndsTheSession()
+	{
+		GameClient.instance.Connect();
+		Assert.True(Until("Login True"));
+		// The hang-up closes the session, so the next connect tries afresh and finds nothing.
+		server.Stop();
+		for (int i = 0; i < 20; i++)
+		{
+			Engine.RunFrame();
+			Thread.Sleep(10);
+		}
+		GameClient.instance.Connect();
+		Assert.True(Until("ConnectFail"));
+	}
+
 	// A MsgWrap holding only its head, field 1 { field 1 = msgID }, behind its 4-byte length.
 	static byte[] Frame(int msgID)
 	{
