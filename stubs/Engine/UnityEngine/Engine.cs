@@ -33,7 +33,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-		static HashSet<long> touching = new HashSet<long>();
 		static Dictionary<long, Collider[]> touchingPairs = new Dictionary<long, Collider[]>();
 		static GameObject mouseOver;
 		static string pendingLevel;
@@ -62,7 +61,6 @@ namespace UnityEngine
 			toDestroy.Clear();
 			scenes.Clear();
 			prefabs.Clear();
-			touching.Clear();
 			touchingPairs.Clear();
 			mouseOver = null;
 			pendingLevel = null;
@@ -222,7 +220,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool Call(Component c, string name, object arg = null, bool hasArg = false)
+		internal static bool Call(Component c, string name, object arg = null)
 		{
 			MethodInfo m = Find(c.GetType(), name);
 			if (m == null) return false;
@@ -237,23 +235,23 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static void Send(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
+		internal static void Send(GameObject go, string name, object arg, SendMessageOptions options)
 		{
 			bool received = false;
 			if (go.activeInHierarchy)
 			{
 				foreach (Component c in go.components.ToArray())
-					if (!c.destroyed && Call(c, name, arg, hasArg)) received = true;
+					if (!c.destroyed && Call(c, name, arg)) received = true;
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
-		internal static void Broadcast(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
+		internal static void Broadcast(GameObject go, string name, object arg, SendMessageOptions options)
 		{
 			if (!go.activeInHierarchy) return;
 			foreach (GameObject o in Subtree(go))
-				if (o.activeInHierarchy) Send(o, name, arg, hasArg, SendMessageOptions.DontRequireReceiver);
+				Send(o, name, arg, SendMessageOptions.DontRequireReceiver);
 		}
 
 		static List<GameObject> Subtree(GameObject go)
@@ -511,41 +509,40 @@ namespace UnityEngine
 		static void Triggers()
 		{
 			List<Collider> all = Colliders();
-			List<Collider> receivers = all.FindAll(Receives);
-			HashSet<long> now = new HashSet<long>();
+			List<Rect> rects = all.ConvertAll(c => c.WorldRect());
 			Dictionary<long, Collider[]> pairs = new Dictionary<long, Collider[]>();
 			List<Collider[]> entered = new List<Collider[]>();
-			foreach (Collider a in receivers)
+			for (int i = 0; i < all.Count; i++)
 			{
-				Rect ra = a.WorldRect();
-				foreach (Collider b in all)
+				if (!Receives(all[i])) continue;
+				Rect ra = rects[i];
+				for (int j = 0; j < all.Count; j++)
 				{
-					if (ReferenceEquals(a, b) || a.gameObject == b.gameObject) continue;
+					Collider a = all[i], b = all[j];
+					if (a.gameObject == b.gameObject) continue;
 					long key = a.id < b.id ? ((long)a.id << 32) | (uint)b.id : ((long)b.id << 32) | (uint)a.id;
-					if (now.Contains(key)) continue;
-					Rect rb = b.WorldRect();
+					if (pairs.ContainsKey(key)) continue;
+					Rect rb = rects[j];
 					if (ra.x < rb.x + rb.width && rb.x < ra.x + ra.width && ra.y < rb.y + rb.height && rb.y < ra.y + ra.height)
 					{
-						now.Add(key);
 						pairs[key] = a.id < b.id ? new Collider[] { a, b } : new Collider[] { b, a };
-						if (!touching.Contains(key)) entered.Add(pairs[key]);
+						if (!touchingPairs.ContainsKey(key)) entered.Add(pairs[key]);
 					}
 				}
 			}
 			Dictionary<long, Collider[]> old = touchingPairs;
-			touching = now;
 			touchingPairs = pairs;
 			foreach (Collider[] p in entered)
 			{
 				if (p[0].destroyed || p[1].destroyed) continue;
-				Send(p[0].gameObject, "OnTriggerEnter", p[1], true, SendMessageOptions.DontRequireReceiver);
-				Send(p[1].gameObject, "OnTriggerEnter", p[0], true, SendMessageOptions.DontRequireReceiver);
+				Send(p[0].gameObject, "OnTriggerEnter", p[1], SendMessageOptions.DontRequireReceiver);
+				Send(p[1].gameObject, "OnTriggerEnter", p[0], SendMessageOptions.DontRequireReceiver);
 			}
 			foreach (KeyValuePair<long, Collider[]> p in old)
 			{
-				if (now.Contains(p.Key) || p.Value[0].destroyed || p.Value[1].destroyed) continue;
-				Send(p.Value[0].gameObject, "OnTriggerExit", p.Value[1], true, SendMessageOptions.DontRequireReceiver);
-				Send(p.Value[1].gameObject, "OnTriggerExit", p.Value[0], true, SendMessageOptions.DontRequireReceiver);
+				if (pairs.ContainsKey(p.Key) || p.Value[0].destroyed || p.Value[1].destroyed) continue;
+				Send(p.Value[0].gameObject, "OnTriggerExit", p.Value[1], SendMessageOptions.DontRequireReceiver);
+				Send(p.Value[1].gameObject, "OnTriggerExit", p.Value[0], SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
@@ -558,11 +555,11 @@ namespace UnityEngine
 			GameObject over = Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.gameObject : null;
 			if (over != mouseOver)
 			{
-				if (mouseOver != null) Send(mouseOver, "OnMouseExit", null, false, SendMessageOptions.DontRequireReceiver);
+				if (mouseOver != null) Send(mouseOver, "OnMouseExit", null, SendMessageOptions.DontRequireReceiver);
 				mouseOver = over;
-				if (over != null) Send(over, "OnMouseEnter", null, false, SendMessageOptions.DontRequireReceiver);
+				if (over != null) Send(over, "OnMouseEnter", null, SendMessageOptions.DontRequireReceiver);
 			}
-			if (over != null) Send(over, "OnMouseDown", null, false, SendMessageOptions.DontRequireReceiver);
+			if (over != null) Send(over, "OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

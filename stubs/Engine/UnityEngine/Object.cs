@@ -149,22 +149,22 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			Engine.Send(this, methodName, null, false, options);
+			Engine.Send(this, methodName, null, options);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			Engine.Send(this, methodName, value, true, options);
+			Engine.Send(this, methodName, value, options);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			Engine.Broadcast(this, methodName, null, false, options);
+			Engine.Broadcast(this, methodName, null, options);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			Engine.Broadcast(this, methodName, parameter, true, options);
+			Engine.Broadcast(this, methodName, parameter, options);
 		}
 	}
 
