@@ -68,6 +68,17 @@ public static class GameRun
 		return label != null ? label.text : Get<tk2dTextMesh>(path).text;
 	}
 
+	/// <summary>Runs frames, giving the network real time between them, until done; false if it never is.</summary>
+	public static bool Until(Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			Do("wait 0.1");
+			System.Threading.Thread.Sleep(10);
+		}
+		return done();
+	}
+
 	/// <summary>The components of a type on the object at the path and below it.</summary>
 	public static List<T> All<T>(string path) where T : Component
 	{

@@ -1,7 +1,5 @@
 extern alias server;
-using System;
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -17,17 +15,6 @@ public class MainTests
 		string save = Directory.CreateTempSubdirectory("save").FullName;
 		File.WriteAllLines(Path.Combine(save, "PlayerPrefs.txt"), prefs);
 		return save;
-	}
-
-	/// <summary>Runs frames, giving the network time, until done.</summary>
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			GameRun.Do("wait 0.1");
-			Thread.Sleep(10);
-		}
-		Assert.True(done());
 	}
 
 	static AudioSource Music()
@@ -118,11 +105,11 @@ public class MainTests
 	{
 		GameRun.Start("Main", server, null, Saved("GameClient.showName\t" + name));
 		GameRun.Do("click Main/menu/ranking");
-		Until(() => !GameRun.Shown("Main/tipBox"));
+		Assert.True(GameRun.Until(() => !GameRun.Shown("Main/tipBox")));
 		GameClient.instance.SendChallengeComplete(score, 0);
 		GameClient.instance.SendStageComplete(1, stars);
 		GameClient.instance.SendGetRankingList();
-		Until(() => GameClient.instance.GetAccountInfo().myStageOrderID >= 0);
+		Assert.True(GameRun.Until(() => GameClient.instance.GetAccountInfo().myStageOrderID >= 0));
 	}
 
 	[Fact]
@@ -138,7 +125,7 @@ public class MainTests
 			Assert.False(GameRun.Shown("Main/rankingList"));
 			GameRun.Do("set Main/changeName/nameInput Me", "click Main/changeName/ok");
 			Assert.Equal("Me", PlayerPrefs.GetString("GameClient.showName"));
-			Until(() => !GameRun.Shown("Main/tipBox") && GameRun.Shown("Main/rankingList/challengeList1"));
+			Assert.True(GameRun.Until(() => !GameRun.Shown("Main/tipBox") && GameRun.Shown("Main/rankingList/challengeList1")));
 			string list = "Main/rankingList/";
 			Assert.Equal("2", GameRun.Text(list + "uiPageCount"));
 			Assert.Equal("P6", GameRun.Text(list + "challengeList1/showName"));
@@ -168,7 +155,7 @@ public class MainTests
 	{
 		GameRun.Start("Main", down, null, Saved("GameClient.showName\tMe"));
 		GameRun.Do("click Main/menu/ranking");
-		Until(() => GameRun.Text("Main/tipBox/uiMsg") == "连接到服务器失败，请稍后重试");
+		Assert.True(GameRun.Until(() => GameRun.Text("Main/tipBox/uiMsg") == "连接到服务器失败，请稍后重试"));
 		Assert.True(GameRun.Shown("Main/rankingList"));
 		GameRun.Do("wait 3.1");
 		Assert.False(GameRun.Shown("Main/tipBox"));

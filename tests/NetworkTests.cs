@@ -52,12 +52,7 @@ public class NetworkTests : IDisposable
 
 	bool Until(string message)
 	{
-		for (int i = 0; i < 300 && !rec.got.Contains(message); i++)
-		{
-			Engine.RunFrame();
-			Thread.Sleep(10);
-		}
-		return rec.got.Contains(message);
+		return GameRun.Until(() => rec.got.Contains(message));
 	}
 
 	[Fact]

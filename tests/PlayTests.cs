@@ -1,6 +1,5 @@
 extern alias server;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -193,12 +192,7 @@ public class PlayTests
 			Assert.Equal(1, PlayerPrefs.GetInt("GameData.levelStar1"));
 			Assert.Equal(2, PlayerPrefs.GetInt("GameData.unlockLevelID"));
 			UIButton share = GameRun.Get<UIButton>(lm + "gameScore2/uiShare");
-			for (int i = 0; i < 300 && !share.isEnabled; i++)
-			{
-				GameRun.Do("wait 0.03");
-				Thread.Sleep(10);
-			}
-			Assert.True(share.isEnabled);
+			Assert.True(GameRun.Until(() => share.isEnabled));
 		}
 		finally
 		{
