@@ -27,6 +27,7 @@ public static class Host
 		Engine.RunFrame();
 	}
 
+	// click, set and drag reach their object as the engine's input does: inside the next frame, after its Start calls.
 	public static void Run(string line)
 	{
 		string[] w = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
@@ -44,22 +45,26 @@ public static class Host
 			break;
 		case "click":
 			GameObject target = Find(w[1]);
-			UIButton button = target.GetComponent<UIButton>();
-			if (button != null && !button.isEnabled)
-			{
-				Console.WriteLine("click refused: " + w[1] + " is disabled");
-				return;
-			}
-			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Engine.Deliver(() => {
+				UIButton button = target.GetComponent<UIButton>();
+				if (button != null && !button.isEnabled) Console.WriteLine("click refused: " + w[1] + " is disabled");
+				else target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			});
 			break;
 		case "set":
 			GameObject field = Find(w[1]);
 			UIInput input = field.GetComponent<UIInput>();
-			if (input != null) input.value = w.Length > 2 ? w[2] : "";
-			else field.GetComponent<UISlider>().value = float.Parse(w[2], CultureInfo.InvariantCulture);
+			if (input != null) Engine.Deliver(() => input.value = w.Length > 2 ? w[2] : "");
+			else
+			{
+				float v = float.Parse(w[2], CultureInfo.InvariantCulture);
+				Engine.Deliver(() => field.GetComponent<UISlider>().value = v);
+			}
 			break;
 		case "drag":
-			Find(w[1]).GetComponent<UIScrollView>().Drag(float.Parse(w[2], CultureInfo.InvariantCulture));
+			UIScrollView view = Find(w[1]).GetComponent<UIScrollView>();
+			float dx = float.Parse(w[2], CultureInfo.InvariantCulture);
+			Engine.Deliver(() => view.Drag(dx));
 			break;
 		case "show":
 			foreach (GameObject o in Engine.roots) Show(o.transform, o.name, w.Length > 1 ? w[1] : "");
@@ -69,6 +74,12 @@ public static class Host
 			return;
 		}
 		Frame();
+	}
+
+	/// <summary>The end of input: the game quits as the engine quits when the program closes, unless it has quit already.</summary>
+	public static void End()
+	{
+		if (!Engine.hasQuit) Application.Quit();
 	}
 
 	public static void Wait(float seconds)

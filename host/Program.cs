@@ -32,6 +32,7 @@ public static class Program
 				Console.WriteLine("? " + e.Message);
 			}
 		}
+		Host.End();
 		return 0;
 	}
 }

@@ -100,6 +100,12 @@ public static class Scenes
 		return t.Assembly == typeof(GameLogic).Assembly ? Fill(c) : c;
 	}
 
+	// Moves objects that Fill placed beside each other under the one that shows and hides them.
+	static void Under(GameObject parent, params Component[] items)
+	{
+		foreach (Component c in items) c.transform.parent = parent.transform;
+	}
+
 	// A button: an object with a UIButton whose onClick runs the handler.
 	static UIButton Button(GameObject parent, string name, EventDelegate.Callback handler)
 	{
@@ -211,6 +217,10 @@ public static class Scenes
 		Button(ranking.gameObject, "stageRank", ranking.OnClickStageRank);
 		Button(ranking.gameObject, "leftPage", ranking.OnClickLeftPage);
 		Button(ranking.gameObject, "rightPage", ranking.OnClickRightPage);
+		Under(ranking.challengeMode, ranking.challengeList.ToArray());
+		Under(ranking.challengeMode, ranking.myScore);
+		Under(ranking.stageMode, ranking.stageList.ToArray());
+		Under(ranking.stageMode, ranking.myStar);
 
 		UIShareGame share = Add<UIShareGame>(root, "shareGame");
 		share.widgets = Child(share.gameObject, "widgets");
@@ -273,11 +283,24 @@ public static class Scenes
 		Button(lm.playerHand.gameObject, "paper", lm.playerHand.ShowHandPaper);
 		Button(lm.playerHP.gameObject, "buyHP", lm.playerHP.OnClickBuyHP);
 		Button(lm.playerSuperPower.gameObject, "superPower", lm.playerSuperPower.OnClickSuperPower);
+		// One hint hand per guide id, beside what it points at: the play field, then each guide's button.
+		GameObject[] pointed = { lm.gameObject, lm.gameObject, lm.playerHand.gameObject, lm.playerHand.gameObject,
+			lm.playerHand.gameObject, lm.playerSuperPower.gameObject, lm.playerHP.gameObject };
+		for (int i = 0; i < pointed.Length; i++)
+		{
+			lm.guideBox.hands.Add(Add<UISprite>(pointed[i], "hand" + i).gameObject);
+			lm.guideBox.hands[i].SetActive(false);
+		}
+		Under(lm.gameStart.levelCount, lm.gameStart.textD, lm.gameStart.textG, lm.gameStart.levelText);
 		lm.clickTrace.gameObject.AddComponent<tk2dSprite>().SetSprite("ClickTrace");
 
 		// The level selector: its LevelCells are the cell buttons, a dot sprite under dotGrid.
 		UILevelSelector selector = lm.levelSelector;
 		foreach (LevelCell cell in selector.cellList) cell.gameObject.AddComponent<UIButton>();
+		Under(selector.levelGrid.gameObject, selector.cellList.ToArray());
+		// The row of cells fits the screen.
+		selector.levelGrid.cellWidth = 160;
+		selector.levelGrid.transform.localPosition = new Vector3(-400, 0, 0);
 		Add<UISprite>(selector.dotGrid.gameObject, "dot").spriteName = "SelectLevelDot1";
 		Button(selector.gameObject, "left", selector.LeftPage);
 		Button(selector.gameObject, "right", selector.RightPage);
@@ -299,7 +322,7 @@ public static class Scenes
 	}
 
 	// One page per guide id, sheet i teaching (GuideType)i: two steps that a click on their text
-	// advances, the first also holding a short frame movie; one hint hand per id.
+	// advances, the first also holding a short frame movie.
 	static UIGuideBox GuideBox(UIGuideBox box)
 	{
 		box.pages = new List<UIGuideSheet>();
@@ -318,7 +341,6 @@ public static class Scenes
 				sheet.stepList.Add(step);
 			}
 			box.pages.Add(sheet);
-			box.hands.Add(Add<UISprite>(box.gameObject, "hand" + i).gameObject);
 		}
 		return box;
 	}
@@ -341,12 +363,17 @@ public static class Scenes
 		editor.guideText = Add<UIInput>(editor.gameObject, "guideText");
 		UnitSelector selector = Add<UnitSelector>(editor.gameObject, "unitSelector");
 		selector.guideText = editor.guideText;
+		// The level controls, hidden while the palette is open.
+		selector.LevelUI = Child(editor.gameObject, "LevelUI");
+		editor.levelID = Add<UIInput>(selector.LevelUI, "levelID");
+		editor.levelSlider = Add<UISlider>(selector.LevelUI, "levelSlider");
+		editor.levelSlider.value = 0;
 		Fill(selector);
 		Fill(editor);
 		editor.levelSlider.onChange.Add(new EventDelegate(editor.OnChangeLevelSlider));
-		Button(editor.gameObject, "load", editor.LoadLevel);
-		Button(editor.gameObject, "save", editor.SaveLevel);
-		Button(editor.gameObject, "test", editor.TestLevel);
+		Button(selector.LevelUI, "load", editor.LoadLevel);
+		Button(selector.LevelUI, "save", editor.SaveLevel);
+		Button(selector.LevelUI, "test", editor.TestLevel);
 
 		// The palette: each box type, each fruit box, each prop and the guide.
 		selector.ok.AddComponent<UIButton>().onClick.Add(new EventDelegate(selector.OnClickOK));

@@ -21,19 +21,20 @@ public class EditorTests
 		}
 		GameRun.Start("LevelEditor", "127.0.0.1:1", assets);
 		// Level 1 is loaded; its cell x=1 y=0, empty, is at 90,40 on screen.
-		GameRun.Do("click LevelEditor/editor/load", "tap 90 40");
+		GameRun.Do("click LevelEditor/editor/LevelUI/load", "tap 90 40");
 		Assert.True(GameRun.Shown("LevelEditor/editor/unitSelector/selectorUI"));
+		Assert.False(GameRun.Shown("LevelEditor/editor/LevelUI"));
 		// The palette's metal box, at 480,200.
 		GameRun.Do("tap 480 200");
 		Assert.False(GameRun.Shown("LevelEditor/editor/unitSelector"));
-		GameRun.Do("click LevelEditor/editor/save");
+		GameRun.Do("click LevelEditor/editor/LevelUI/save");
 
 		XElement cell = XDocument.Load(Path.Combine(assets, "Resources/Config/Level/Level001.xml")).Root.Elements("LevelUnit")
 			.Single(e => (int)e.Attribute("x") == 1 && (int)e.Attribute("y") == 0);
 		Assert.Equal((int)EntityType.box, (int)cell.Attribute("entityType"));
 		Assert.Equal((int)BoxType.metal, (int)cell.Attribute("boxType"));
 
-		GameRun.Do("click LevelEditor/editor/test", "wait 0.2");
+		GameRun.Do("click LevelEditor/editor/LevelUI/test", "wait 0.2");
 		Assert.Equal("Play", Application.loadedLevelName);
 		Assert.Equal(GameMode.stage, GameLogic.gameMode);
 		Assert.Equal(1, GameLogic.levelID);

@@ -68,10 +68,13 @@ public class MainTests
 		GameRun.Do("click Main/menu/option", "set Main/option/music/slider 0.3", "click Main/option/back");
 		Assert.Equal(0.3f, Music().volume, 3);
 		Assert.True(Music().isPlaying);
+		// The end of input quits the game, which saves the settings.
+		Host.End();
+		Assert.Contains("GameData.musicVolume\t0.3", File.ReadAllText(Path.Combine(save, "PlayerPrefs.txt")));
 
 		GameRun.Start("Main", down, null, save);
 		Assert.Equal(0.3f, Music().volume, 3);
-		GameRun.Do("click Main/menu/option");
+		GameRun.Do("click Main/menu/option", "wait 0.1");
 		Assert.Equal(0.3f, GameRun.Get<UISlider>("Main/option/music/slider").value, 3);
 	}
 
@@ -104,7 +107,7 @@ public class MainTests
 	static void Player(string server, string name, int score, int stars)
 	{
 		GameRun.Start("Main", server, null, Saved("GameClient.showName\t" + name));
-		GameRun.Do("click Main/menu/ranking");
+		GameRun.Do("click Main/menu/ranking", "wait 0.1");
 		Assert.True(GameRun.Until(() => !GameRun.Shown("Main/tipBox")));
 		GameClient.instance.SendChallengeComplete(score, 0);
 		GameClient.instance.SendStageComplete(1, stars);
@@ -123,24 +126,25 @@ public class MainTests
 			GameRun.Start("Main", address);
 			GameRun.Do("click Main/menu/ranking");
 			Assert.False(GameRun.Shown("Main/rankingList"));
-			GameRun.Do("set Main/changeName/nameInput Me", "click Main/changeName/ok");
+			GameRun.Do("set Main/changeName/nameInput Me", "click Main/changeName/ok", "wait 0.1");
 			Assert.Equal("Me", PlayerPrefs.GetString("GameClient.showName"));
-			Assert.True(GameRun.Until(() => !GameRun.Shown("Main/tipBox") && GameRun.Shown("Main/rankingList/challengeList1")));
+			Assert.True(GameRun.Until(() => !GameRun.Shown("Main/tipBox") && GameRun.Shown("Main/rankingList/challengeMode/challengeList1")));
 			string list = "Main/rankingList/";
 			Assert.Equal("2", GameRun.Text(list + "uiPageCount"));
-			Assert.Equal("P6", GameRun.Text(list + "challengeList1/showName"));
-			Assert.Equal("600", GameRun.Text(list + "challengeList1/score"));
+			Assert.Equal("P6", GameRun.Text(list + "challengeMode/challengeList1/showName"));
+			Assert.Equal("600", GameRun.Text(list + "challengeMode/challengeList1/score"));
 			Assert.Equal("?", GameRun.Text(list + "myOrderID"));
 			GameRun.Do("click " + list + "rightPage");
 			Assert.Equal("2", GameRun.Text(list + "uiPageID"));
-			Assert.Equal("6", GameRun.Text(list + "challengeList1/orderID"));
-			Assert.Equal("P1", GameRun.Text(list + "challengeList1/showName"));
-			Assert.False(GameRun.Shown(list + "challengeList2"));
+			Assert.Equal("6", GameRun.Text(list + "challengeMode/challengeList1/orderID"));
+			Assert.Equal("P1", GameRun.Text(list + "challengeMode/challengeList1/showName"));
+			Assert.False(GameRun.Shown(list + "challengeMode/challengeList2"));
 			GameRun.Do("click " + list + "stageRank");
 			Assert.True(GameRun.Shown(list + "stageMode"));
+			Assert.False(GameRun.Shown(list + "challengeMode/challengeList1"));
 			Assert.Equal("1", GameRun.Text(list + "uiPageID"));
-			Assert.Equal("P6", GameRun.Text(list + "stageList1/showName"));
-			Assert.Equal("6", GameRun.Text(list + "stageList1/starCount"));
+			Assert.Equal("P6", GameRun.Text(list + "stageMode/stageList1/showName"));
+			Assert.Equal("6", GameRun.Text(list + "stageMode/stageList1/starCount"));
 			GameRun.Do("click " + list + "back");
 			Assert.False(GameRun.Shown("Main/rankingList"));
 		}
@@ -155,7 +159,7 @@ public class MainTests
 	{
 		GameRun.Start("Main", down, null, Saved("GameClient.showName\tMe"));
 		GameRun.Do("click Main/menu/ranking");
-		Assert.True(GameRun.Until(() => GameRun.Text("Main/tipBox/uiMsg") == "连接到服务器失败，请稍后重试"));
+		Assert.True(GameRun.Until(() => GameRun.Shown("Main/tipBox") && GameRun.Text("Main/tipBox/uiMsg") == "连接到服务器失败，请稍后重试"));
 		Assert.True(GameRun.Shown("Main/rankingList"));
 		GameRun.Do("wait 3.1");
 		Assert.False(GameRun.Shown("Main/tipBox"));
@@ -180,14 +184,15 @@ public class MainTests
 		GameRun.Do("click Main/menu/start", "click Main/modeSelector/stageMode", "wait 0.2");
 		string sel = "Play/levelManager/levelSelector/";
 		GameRun.Do("click " + sel + "right");
-		Assert.Equal("6", GameRun.Text(sel + "cellList0/LevelNum2"));
+		Assert.Equal("6", GameRun.Text(sel + "levelGrid/cellList0/LevelNum2"));
 		GameRun.Do("click " + sel + "left");
-		Assert.True(GameRun.Shown(sel + "cellList2/locker"));
-		GameRun.Do("click " + sel + "cellList2", "wait 0.2");
+		Assert.True(GameRun.Shown(sel + "levelGrid/cellList2/locker"));
+		Assert.NotEqual(Host.Find(sel + "levelGrid/cellList1").transform.position, Host.Find(sel + "levelGrid/cellList2").transform.position);
+		GameRun.Do("click " + sel + "levelGrid/cellList2", "wait 0.2");
 		Assert.Equal("需要先解锁第[ff0000]1[-]关才能解锁第[ff0000]2[-]关。", GameRun.Text("Play/msgBox/uiMsg"));
 		Assert.Equal(GameStatus.none, GameLogic.gameStatus);
 
-		GameRun.Do("click Play/msgBox/uiOK1", "click " + sel + "cellList1", "wait 0.2");
+		GameRun.Do("click Play/msgBox/uiOK1", "click " + sel + "levelGrid/cellList1", "wait 0.2");
 		Assert.False(GameRun.Shown("Play/levelManager/levelSelector"));
 		Assert.Equal(1, GameLogic.levelID);
 		Assert.NotEqual(GameStatus.none, GameLogic.gameStatus);

@@ -30,7 +30,7 @@ public class PlayTests
 		GameRun.Start("Main", server);
 		GameData.unlockLevelID = level;
 		GameRun.Do("click Main/menu/start", "click Main/modeSelector/stageMode", "wait 0.2");
-		if (level > 0) GameRun.Do("click " + lm + "levelSelector/cellList" + level);
+		if (level > 0) GameRun.Do("click " + lm + "levelSelector/levelGrid/cellList" + level);
 		GameRun.Do("wait 4");
 	}
 
@@ -91,6 +91,8 @@ public class PlayTests
 		// The scissor guide met there; left alone the player wears out the box under it and falls.
 		page = lm + "guideBox/page2/";
 		GameRun.Do("click " + page + "step0/text", "click " + page + "step1/text");
+		// The hint hand beside the scissor button shows once the lesson closes.
+		Assert.True(GameRun.Shown(lm + "playerHand/hand2"));
 		GameLogic.HP = 300;
 		GameRun.Do("wait 5");
 		Assert.Equal(GameLogic.maxHP / 2, GameLogic.HP);
@@ -167,6 +169,8 @@ public class PlayTests
 		Assert.Equal(1234f / 2000, GameRun.Get<UISprite>(lm + "playerHP/hpSpr").fillAmount, 3);
 		Assert.Equal("5678", GameRun.Text("Play/playerScore/scoreText"));
 		Assert.Equal("5678", GameRun.Text("Play/playerScore/hiScoreText"));
+		// The level banner went with the intro.
+		Assert.False(UILevelManager.Instance.gameStart.levelText.gameObject.activeInHierarchy);
 	}
 
 	[Fact]
@@ -273,6 +277,9 @@ public class PlayTests
 		Challenge();
 		GameRun.Do("key Escape");
 		Assert.True(GameLogic.isGamePaused);
+		Assert.True(GameRun.Shown(lm + "gamePause"));
+		// No stage select in challenge mode.
+		GameRun.Do("click " + lm + "gamePause/selectLevel");
 		Assert.True(GameRun.Shown(lm + "gamePause"));
 		Vector3 at = Player.transform.localPosition;
 		GameRun.Do("wait 1");

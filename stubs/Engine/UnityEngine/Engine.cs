@@ -30,6 +30,7 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<Routine> routines = new List<Routine>();
 		static readonly List<Object> toDestroy = new List<Object>();
+		static readonly List<Action> inputs = new List<Action>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -59,6 +60,7 @@ namespace UnityEngine
 			invokes.Clear();
 			routines.Clear();
 			toDestroy.Clear();
+			inputs.Clear();
 			scenes.Clear();
 			prefabs.Clear();
 			touchingPairs.Clear();
@@ -101,6 +103,12 @@ namespace UnityEngine
 		{
 			Input.mousePosition = new Vector3(x, y, 0);
 			Input.mouseDown = true;
+		}
+
+		/// <summary>host: an input event (a click, a typed value) delivered during the next frame, after its Start pass.</summary>
+		public static void Deliver(Action input)
+		{
+			inputs.Add(input);
 		}
 
 		/// <summary>host: a key released during the next frame.</summary>
@@ -151,6 +159,18 @@ namespace UnityEngine
 				}
 			}
 			if (Input.mouseDown) MouseEvents();
+			foreach (Action input in inputs.ToArray())
+			{
+				try
+				{
+					input();
+				}
+				catch (Exception e)
+				{
+					Debug.LogError(e.ToString());
+				}
+			}
+			inputs.Clear();
 			ForEachLive("Update");
 			foreach (Invocation inv in invokes.FindAll(i => i.due <= time + 1e-9))
 			{
