@@ -104,7 +104,7 @@ public class MainTests
 	}
 
 	/// <summary>Another player: a save and a name of its own, its results sent once the boards came.</summary>
-	static void Player(string server, string name, int score, int stars)
+	internal static void Player(string server, string name, int score, int stars)
 	{
 		GameRun.Start("Main", server, null, Saved("GameClient.showName\t" + name));
 		GameRun.Do("click Main/menu/ranking", "wait 0.1");

@@ -34,10 +34,10 @@ public class PlayTests
 		GameRun.Do("wait 4");
 	}
 
-	static void Challenge()
+	static void Challenge(string server = "127.0.0.1:1")
 	{
 		Random.InitState(3);
-		GameRun.Start("Play", "127.0.0.1:1");
+		GameRun.Start("Play", server);
 		GameRun.Do("wait 2");
 	}
 
@@ -49,6 +49,12 @@ public class PlayTests
 		int cost = (int)Player.jumpType * 10;
 		GameRun.Do("tap 700 320", "wait 1.5");
 		return cost;
+	}
+
+	// Shares through the rename that an unnamed player meets first; the share panel then shows.
+	static void ShareAs(string button, string name)
+	{
+		GameRun.Do("click " + lm + button, "set Play/changeName/nameInput " + name, "click Play/changeName/ok");
 	}
 
 	// Gives the top box of a column a hand and the player another.
@@ -177,10 +183,12 @@ public class PlayTests
 	public void FlagColumnPassesTheStageAndTheServerEnablesShare()
 	{
 		server::GameServer.Server gameServer = new server::GameServer.Server();
-		int port = gameServer.Start(0);
+		string address = "127.0.0.1:" + gameServer.Start(0);
 		try
 		{
-			Stage(1, "127.0.0.1:" + port);
+			// Another player ahead, so the player's place is not first by chance.
+			MainTests.Player(address, "Ahead", 9999, 3);
+			Stage(1, address);
 			for (int i = 0; i < 12 && GameLogic.gameStatus != GameStatus.gamePassLevel; i++) JumpRight();
 			Assert.Equal(GameStatus.gamePassLevel, GameLogic.gameStatus);
 			Assert.Equal(16, X);
@@ -197,6 +205,10 @@ public class PlayTests
 			Assert.Equal(2, PlayerPrefs.GetInt("GameData.unlockLevelID"));
 			UIButton share = GameRun.Get<UIButton>(lm + "gameScore2/uiShare");
 			Assert.True(GameRun.Until(() => share.isEnabled));
+			ShareAs("gameScore2/uiShare", "Me");
+			Assert.Equal("Me", GameRun.Text("Play/shareStage/uiShowName"));
+			Assert.Equal("2", GameRun.Text("Play/shareStage/uiOrderID"));
+			Assert.Equal("1", GameRun.Text("Play/shareStage/uiScore"));
 		}
 		finally
 		{
@@ -230,18 +242,33 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ChallengeClockEndsOnTheScoreScreenWithTheBest()
+	public void ChallengeClockEndsOnTheScoreScreenWithTheBestAndSharesIt()
 	{
-		Challenge();
-		GameData.hiScoreList[(int)GameMode.challenge].data = 9000;
-		GameLogic.score = 4321;
-		GameLogic.gameOverCountDown = 0;
-		GameRun.Do("wait 3");
-		Assert.Equal(":00", GameRun.Text(lm + "gameTimer/timerS"));
-		Assert.Equal(GameStatus.gameOver, GameLogic.gameStatus);
-		Assert.True(GameRun.Shown(lm + "gameScore1"));
-		Assert.Equal("4321", GameRun.Text(lm + "gameScore1/uiScore"));
-		Assert.Equal("历史最高分:9000", GameRun.Text(lm + "gameScore1/uiHiScore"));
+		server::GameServer.Server gameServer = new server::GameServer.Server();
+		string address = "127.0.0.1:" + gameServer.Start(0);
+		try
+		{
+			MainTests.Player(address, "Ahead", 99999, 3);
+			Challenge(address);
+			GameData.hiScoreList[(int)GameMode.challenge].data = 9000;
+			GameLogic.score = 4321;
+			GameLogic.gameOverCountDown = 0;
+			GameRun.Do("wait 3");
+			Assert.Equal(":00", GameRun.Text(lm + "gameTimer/timerS"));
+			Assert.Equal(GameStatus.gameOver, GameLogic.gameStatus);
+			Assert.True(GameRun.Shown(lm + "gameScore1"));
+			Assert.Equal("4321", GameRun.Text(lm + "gameScore1/uiScore"));
+			Assert.Equal("历史最高分:9000", GameRun.Text(lm + "gameScore1/uiHiScore"));
+			// The best score is submitted; the share shows the place and score the server holds.
+			Assert.True(GameRun.Until(() => GameRun.Get<UIButton>(lm + "gameScore1/uiShare").isEnabled));
+			ShareAs("gameScore1/uiShare", "Me");
+			Assert.Equal("2", GameRun.Text("Play/shareChallenge/uiOrderID"));
+			Assert.Equal("9000", GameRun.Text("Play/shareChallenge/uiScore"));
+		}
+		finally
+		{
+			gameServer.Stop();
+		}
 	}
 
 	[Fact]

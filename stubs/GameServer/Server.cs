@@ -133,25 +133,20 @@ namespace GameServer
 						NPStageComplete stage = new PackDecoder<NPStageComplete>().Decode(body) as NPStageComplete;
 						if (me != null && stage != null) me.star = stage.star;
 						Console.WriteLine(id + (stage == null ? "" : " level " + stage.levelID + " stars " + stage.star));
+						// The new boards first, so the player's place and total are known when the result comes.
+						Send(s, MsgID.MINewRankingList, RankingList(me));
 						Send(s, MsgID.MIStageResult, null);
 						break;
 					case MsgID.MIChallengeComplete:
 						NPChallengeComplete ch = new PackDecoder<NPChallengeComplete>().Decode(body) as NPChallengeComplete;
 						if (me != null && ch != null) me.score = Math.Max(me.score, ch.score);
 						Console.WriteLine(id + (ch == null ? "" : " score " + ch.score));
+						Send(s, MsgID.MINewRankingList, RankingList(me));
 						Send(s, MsgID.MIChallengeResult, null);
 						break;
 					case MsgID.MIGetRankingList:
-						List<Account> stars = accounts.Values.Where(a => a.star > 0).OrderByDescending(a => a.star).ToList();
-						List<Account> scores = accounts.Values.Where(a => a.score > 0).OrderByDescending(a => a.score).ToList();
-						NPNewRankingList list = new NPNewRankingList();
-						foreach (Account a in stars) list.stageRankingList.Add(new NPStageRankingInfo { showName = a.showName, star = a.star });
-						foreach (Account a in scores) list.challengeRankingList.Add(new NPChallengeRankingInfo { showName = a.showName, score = a.score });
-						list.stageStar = me == null ? 0 : me.star;
-						list.challengeScore = me == null ? 0 : me.score;
-						list.stageOrderID = stars.IndexOf(me);
-						list.challengeOrderID = scores.IndexOf(me);
-						Console.WriteLine(id + " " + stars.Count + " " + scores.Count);
+						NPNewRankingList list = RankingList(me);
+						Console.WriteLine(id + " " + list.stageRankingList.Count + " " + list.challengeRankingList.Count);
 						Send(s, MsgID.MINewRankingList, list);
 						break;
 					default:
@@ -160,6 +155,23 @@ namespace GameServer
 				}
 			}
 			return me;
+		}
+
+		/// <summary>
+		/// Both boards from the stored accounts, best first, with the player's own total and place (-1 when unranked).
+		/// </summary>
+		NPNewRankingList RankingList(Account me)
+		{
+			List<Account> stars = accounts.Values.Where(a => a.star > 0).OrderByDescending(a => a.star).ToList();
+			List<Account> scores = accounts.Values.Where(a => a.score > 0).OrderByDescending(a => a.score).ToList();
+			NPNewRankingList list = new NPNewRankingList();
+			foreach (Account a in stars) list.stageRankingList.Add(new NPStageRankingInfo { showName = a.showName, star = a.star });
+			foreach (Account a in scores) list.challengeRankingList.Add(new NPChallengeRankingInfo { showName = a.showName, score = a.score });
+			list.stageStar = me == null ? 0 : me.star;
+			list.challengeScore = me == null ? 0 : me.score;
+			list.stageOrderID = stars.IndexOf(me);
+			list.challengeOrderID = scores.IndexOf(me);
+			return list;
 		}
 
 		/// <summary>
