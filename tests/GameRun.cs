@@ -1,3 +1,4 @@
+extern alias server;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,6 +67,20 @@ public static class GameRun
 	{
 		UILabel label = Get<UILabel>(path);
 		return label != null ? label.text : Get<tk2dTextMesh>(path).text;
+	}
+
+	/// <summary>Runs the body against a game server stand-in of its own on a free port, given its address; stops it after.</summary>
+	public static void WithServer(Action<string> body)
+	{
+		server::GameServer.Server gameServer = new server::GameServer.Server();
+		try
+		{
+			body("127.0.0.1:" + gameServer.Start(0));
+		}
+		finally
+		{
+			gameServer.Stop();
+		}
 	}
 
 	/// <summary>Runs frames, giving the network real time between them, until done; false if it never is.</summary>

@@ -1,4 +1,3 @@
-extern alias server;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -118,9 +117,7 @@ public class MainTests
 	[Fact]
 	public void LeaderboardRenamesFirstThenFillsAndPagesBothBoards()
 	{
-		server::GameServer.Server server = new server::GameServer.Server();
-		string address = "127.0.0.1:" + server.Start(0);
-		try
+		GameRun.WithServer(address =>
 		{
 			for (int i = 1; i <= 6; i++) Player(address, "P" + i, i * 100, i);
 			GameRun.Start("Main", address);
@@ -147,11 +144,7 @@ public class MainTests
 			Assert.Equal("6", GameRun.Text(list + "stageMode/stageList1/starCount"));
 			GameRun.Do("click " + list + "back");
 			Assert.False(GameRun.Shown("Main/rankingList"));
-		}
-		finally
-		{
-			server.Stop();
-		}
+		});
 	}
 
 	[Fact]

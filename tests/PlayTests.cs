@@ -1,4 +1,3 @@
-extern alias server;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -182,9 +181,7 @@ public class PlayTests
 	[Fact]
 	public void FlagColumnPassesTheStageAndTheServerEnablesShare()
 	{
-		server::GameServer.Server gameServer = new server::GameServer.Server();
-		string address = "127.0.0.1:" + gameServer.Start(0);
-		try
+		GameRun.WithServer(address =>
 		{
 			// Another player ahead, so the player's place is not first by chance.
 			MainTests.Player(address, "Ahead", 9999, 3);
@@ -209,11 +206,7 @@ public class PlayTests
 			Assert.Equal("Me", GameRun.Text("Play/shareStage/uiShowName"));
 			Assert.Equal("2", GameRun.Text("Play/shareStage/uiOrderID"));
 			Assert.Equal("1", GameRun.Text("Play/shareStage/uiScore"));
-		}
-		finally
-		{
-			gameServer.Stop();
-		}
+		});
 	}
 
 	[Fact]
@@ -244,9 +237,7 @@ public class PlayTests
 	[Fact]
 	public void ChallengeClockEndsOnTheScoreScreenWithTheBestAndSharesIt()
 	{
-		server::GameServer.Server gameServer = new server::GameServer.Server();
-		string address = "127.0.0.1:" + gameServer.Start(0);
-		try
+		GameRun.WithServer(address =>
 		{
 			MainTests.Player(address, "Ahead", 99999, 3);
 			Challenge(address);
@@ -264,11 +255,7 @@ public class PlayTests
 			ShareAs("gameScore1/uiShare", "Me");
 			Assert.Equal("2", GameRun.Text("Play/shareChallenge/uiOrderID"));
 			Assert.Equal("9000", GameRun.Text("Play/shareChallenge/uiScore"));
-		}
-		finally
-		{
-			gameServer.Stop();
-		}
+		});
 	}
 
 	[Fact]
