@@ -61,10 +61,9 @@ class Content
                         mHeadBuf[mHeadBufSize] = buffer[pos++];
                         mHeadBufSize++;
                     }
-                    // 接收包头失败，复位解析
+                    // 包头未收全，留待下次数据
                     if (mHeadBufSize < MsgHeadSize)
                     {
-                        Reset();
                         break;
                     }
                     // BitConverter reads in machine byte order. The value is the length of the

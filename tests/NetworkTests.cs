@@ -128,6 +128,9 @@ public class NetworkTests : IDisposable
 		byte[] f = Frame(11);
 		Assert.Empty(cnt.ParsePack(f, 6));
 		Assert.Equal(11, Assert.Single(cnt.ParsePack(f[6..], 2)).Head.MsgID);
+		// A length header split across reads.
+		Assert.Empty(cnt.ParsePack(f, 2));
+		Assert.Equal(11, Assert.Single(cnt.ParsePack(f[2..], 6)).Head.MsgID);
 
 		byte[] two = Frame(3).Concat(Frame(12)).ToArray();
 		Assert.Equal(new[] { 3, 12 }, cnt.ParsePack(two, two.Length).Select(w => w.Head.MsgID));
