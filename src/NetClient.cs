@@ -178,6 +178,7 @@ public class NetClient
                 Debug.LogError("connect except " + e.Message);
                 // mSession is already set when Parse or BeginConnect throws, so this event matches
                 // it and OnConnectFail resets mSession, which allows Connect again.
+                mSession.mSocket.Close();
                 mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectFail));
             }
         }
@@ -399,19 +400,22 @@ public class NetClient
     /// </summary>
     void OnConnectTimeout(object src, ElapsedEventArgs ar)
     {
-        mConnectTimer.Enabled = false;
-
-        // The timer fires on a timer thread. It acts only while the connect slot is still set,
-        // which OnConnectSuccess and OnConnectFail clear.
-        if (IsBeginConnect() == false)
+        lock (mLock)
         {
-            return;
+            mConnectTimer.Enabled = false;
+
+            // The timer fires on a timer thread. It acts only while the connect slot is still set,
+            // which OnConnectSuccess and OnConnectFail clear.
+            if (IsBeginConnect() == false)
+            {
+                return;
+            }
+            accessTime = DateTime.Now;
+            Debug.LogError("connect to server timeout");
+            mSession.mSocket.Close();
+            //加入事件链
+            mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectFail));
         }
-        accessTime = DateTime.Now;
-        Debug.LogError("connect to server timeout");
-        mSession.mSocket.Close();
-        //加入事件链
-        mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectFail));
     }
 
     void OnConnectSuccess(ClientEvent ce)
@@ -511,8 +515,9 @@ public class NetClient
 
                 //停止计时
                 mConnectTimer.Enabled = false;
-                // EndConnect throws SocketException when the connect is refused, and the catch
-                // below turns that into ConnectFail.
+                // EndConnect throws SocketException when the connect is refused, or
+                // ObjectDisposedException when the timeout closed the socket; the catch below turns
+                // either into ConnectFail.
                 mSession.mSocket.EndConnect(ar);
                 if (mSession.mSocket.Connected)
                 {
@@ -527,7 +532,7 @@ public class NetClient
                     mSession.mSocket.Close();
                 }
             }
-            catch (SocketException e)
+            catch (Exception e)
             {
                 Debug.LogError("ConnectCallback except" + e);
                 mSession.mSocket.Close();
@@ -553,12 +558,15 @@ public class NetClient
                     return;
                 }
                 mSession.mSocket.EndDisconnect(ar);
+                mSession.mSocket.Close();
                 mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectClose));
             }
             catch (SocketException e)
             {
                 Debug.LogError(" CloseCallback" + e.Message);
                 Debug.LogError(e.Message);
+                mSession.mSocket.Close();
+                mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectClose));
             }
         }
     }
@@ -646,6 +654,18 @@ public class NetClient
             //无效连接
             if (ar.AsyncState != mSession)
             {
+                return;
+            }
+
+            try
+            {
+                mSession.mSocket.EndSend(ar);
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(" SendCallback" + e.Message);
+                mSession.mSocket.Close();
+                mClientEvent.AddLast(new ClientEvent(mSession, ClientEventID.ConnectClose));
                 return;
             }
 
