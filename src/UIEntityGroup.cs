@@ -385,6 +385,7 @@ public class UIEntityGroup : MonoBehaviour
 				if (newBoxEntry == null) {
 					break;
 				}
+				entry = newBoxEntry;
 			}
 		}
 	}

@@ -130,6 +130,13 @@ public class PlayTests
 		Assert.Equal(6, X);
 		Assert.Equal(BoxType.empty, drawn.boxType);
 		Assert.NotEqual(HandType.rock, GameLogic.handType);
+		// A box pushed in under a stack carries each box above it up a row.
+		UIEntityGroup stack = Column(8);
+		UIEntityInfo low = stack.GetEntityEntry(0).entityInfo, high = stack.GetEntityEntry(1).entityInfo;
+		stack.PushBox(0);
+		Assert.Same(low, stack.GetEntityEntry(1).entityInfo);
+		Assert.Same(high, stack.GetEntityEntry(2).entityInfo);
+		Assert.Equal(2, high.yIndex);
 	}
 
 	[Fact]
