@@ -360,9 +360,7 @@ public static class Scenes
 		editor.unitSample = Make<LevelUnit>(field, "unitSample").gameObject;
 		Box(editor.unitSample, 0, 40, 80, 80);
 
-		editor.guideText = Add<UIInput>(editor.gameObject, "guideText");
 		UnitSelector selector = Add<UnitSelector>(editor.gameObject, "unitSelector");
-		selector.guideText = editor.guideText;
 		// The level controls, hidden while the palette is open.
 		selector.LevelUI = Child(editor.gameObject, "LevelUI");
 		editor.levelID = Add<UIInput>(selector.LevelUI, "levelID");

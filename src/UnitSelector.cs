@@ -25,7 +25,7 @@ public class UnitSelector : MonoBehaviour {
 	}
 
 	public void OnClickOK() {
-		LevelEditor.selUnit.unitInfo.guideID = int.Parse(LevelEditor.instance.guideText.value);
+		LevelEditor.selUnit.unitInfo.guideID = int.Parse(guideText.value);
 		LevelEditor.instance.ShowUnitDisplay();
 	}
 

@@ -27,12 +27,17 @@ public class EditorTests
 		// The palette's metal box, at 480,200.
 		GameRun.Do("tap 480 200");
 		Assert.False(GameRun.Shown("LevelEditor/editor/unitSelector"));
+		// Cell x=1 y=1 becomes a guide; picked again, the selector's own field takes its number.
+		GameRun.Do("tap 90 100", "tap 880 360", "tap 90 100", "set LevelEditor/editor/unitSelector/guideText 3", "click LevelEditor/editor/unitSelector/ok");
 		GameRun.Do("click LevelEditor/editor/LevelUI/save");
 
-		XElement cell = XDocument.Load(Path.Combine(assets, "Resources/Config/Level/Level001.xml")).Root.Elements("LevelUnit")
-			.Single(e => (int)e.Attribute("x") == 1 && (int)e.Attribute("y") == 0);
+		XElement[] cells = XDocument.Load(Path.Combine(assets, "Resources/Config/Level/Level001.xml")).Root.Elements("LevelUnit")
+			.Where(e => (int)e.Attribute("x") == 1).OrderBy(e => (int)e.Attribute("y")).ToArray();
+		XElement cell = cells[0];
 		Assert.Equal((int)EntityType.box, (int)cell.Attribute("entityType"));
 		Assert.Equal((int)BoxType.metal, (int)cell.Attribute("boxType"));
+		Assert.Equal((int)EntityType.guide, (int)cells[1].Attribute("entityType"));
+		Assert.Equal(3, (int)cells[1].Attribute("guideID"));
 
 		GameRun.Do("click LevelEditor/editor/LevelUI/test", "wait 0.2");
 		Assert.Equal("Play", Application.loadedLevelName);
