@@ -113,8 +113,8 @@ public class LevelEditor : MonoBehaviour {
 	}
 
 	public void LoadLevel() {
-		int id = int.Parse(levelID.value);
-		if(id < 0 || id >= 50) {
+		int id;
+		if(!int.TryParse(levelID.value, out id) || id < 0 || id >= 50) {
 			return;
 		}
 

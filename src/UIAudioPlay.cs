@@ -47,7 +47,7 @@ public class UIAudioPlay : MonoBehaviour
 	/// </summary>
 	void _UpdateAudio()
 	{
-		music.volume = GameData.musicVolume;
+		music.volume = Application.loadedLevelName == "Play" ? GameData.musicVolume / 2 : GameData.musicVolume;
 		foreach (AudioSource s in playSounds)
 		{
 			s.volume = GameData.soundVolume;

@@ -1354,6 +1354,7 @@ public class UILevelManager : MonoBehaviour
 
 		if(isfireGuide)
 		{
+		    isfireGuide = false;
 		    ShowGuide();
 		}
     }

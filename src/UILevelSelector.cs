@@ -19,7 +19,7 @@ public class UILevelSelector : MonoBehaviour
 		UISprite dot = dotGrid.transform.GetChild(0).GetComponent<UISprite>();
 		dotList.Add(dot);
 		
-		int dotCount = Mathf.CeilToInt(50f / cellList.Count);
+		int dotCount = 50 / cellList.Count + 1;
 		for (int i = 1; i < dotCount; i++)
 		{
 			GameObject tmp = Instantiate(dot.gameObject) as GameObject;
@@ -110,7 +110,7 @@ public class UILevelSelector : MonoBehaviour
 		if (levelID > GameData.unlockLevelID)
 		{
 			UIMsgBox msgBox = UISceneManager.instance.msgBox;
-			if (levelID > GameData.unlockLevelID)
+			if (levelID != 1)
 			{
 				msgBox.msg = "需要先解锁第[ff0000]" + (levelID - 1) + "[-]关才能解锁第[ff0000]" + levelID + "[-]关。";
 				msgBox.Show1();
