@@ -121,6 +121,8 @@ public class UIShareChallenge : MonoBehaviour
 		catch (System.Exception e)
 		{
 			Debug.Log(e.Message);
+			uiOK.gameObject.SetActive(true);
+			uiCancel.gameObject.SetActive(true);
 		}
 	}
 	
@@ -159,6 +161,7 @@ public class UIShareChallenge : MonoBehaviour
 		tex.ReadPixels(r, 0, 0);
 		tex.Apply();
 		byte[] bytes = tex.EncodeToPNG();
+		Destroy(tex);
 		string filename = GetShareImage();
 		System.IO.File.WriteAllBytes(filename, bytes);
 		Debug.Log(string.Format("截屏了一张图片: {0}", filename));

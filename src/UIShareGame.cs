@@ -93,6 +93,8 @@ public class UIShareGame : MonoBehaviour {
 
         } catch (System.Exception e) {
             Debug.Log(e.Message);
+            uiOK.gameObject.SetActive(true);
+            uiCancel.gameObject.SetActive(true);
         }  
     }
 
@@ -125,6 +127,7 @@ public class UIShareGame : MonoBehaviour {
         sc.ReadPixels(rect, 0, 0);
         sc.Apply();
         byte[] bytes = sc.EncodeToPNG();
+        Destroy(sc);
 
         // Must return the same path that ShowShareView passes to ShareSDK.
         string shareImage = GetShareImage();

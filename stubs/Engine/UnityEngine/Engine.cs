@@ -351,7 +351,13 @@ namespace UnityEngine
 				comp.gameObject.components.Remove(comp);
 				return;
 			}
-			GameObject go = comp != null ? comp.gameObject : (GameObject)obj;
+			GameObject go = comp != null ? comp.gameObject : obj as GameObject;
+			if (go == null)
+			{
+				// An asset, such as a texture, has nothing in the scene to take down.
+				obj.destroyed = true;
+				return;
+			}
 			List<GameObject> all = Subtree(go);
 			foreach (GameObject o in all)
 			{
