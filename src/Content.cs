@@ -23,12 +23,12 @@ class Content
     private int mPackSize;
     private byte[] mPackBuf;
     private int mPackBufSize;
-    private PackDecoder<com.lanleto.proto.MsgWrap> msgWapDecoder;
+    private PackDecoder<com.lanleto.proto.MsgWrap> msgWrapDecoder;
     // ----------------------------------------------------------------------------------
         
     public Content()
     {
-        msgWapDecoder = new PackDecoder<com.lanleto.proto.MsgWrap>();
+        msgWrapDecoder = new PackDecoder<com.lanleto.proto.MsgWrap>();
         Reset();
     }
 
@@ -94,7 +94,7 @@ class Content
                     break;
                 }
 
-                pg = msgWapDecoder.Decode(mPackBuf) as com.lanleto.proto.MsgWrap;
+                pg = msgWrapDecoder.Decode(mPackBuf) as com.lanleto.proto.MsgWrap;
              
                 // 将消息添加到解析队列
                 packs.AddLast(pg);

@@ -85,7 +85,7 @@ public class GameLogic
 	public static SecureInt superPower;
 
 	public static bool isGamePaused = false;
-	public static bool allowAutoRebuildLeve = true;
+	public static bool allowAutoRebuildLevel = true;
 	public static GameMode gameMode = GameMode.challenge;
 	public static int levelID = 0;
 	

@@ -32,12 +32,12 @@ public class UIBox : MonoBehaviour {
 		if (isFall) {
 			
 			float dt = Time.deltaTime;
-			bool isHitBorder = false;
-			bool isNearlyOver = false;
-			float y = formula.UpdateTime (dt, out isHitBorder, out isNearlyOver);
+			bool bumpTop = false;
+			bool crossY = false;
+			float y = formula.UpdateTime (dt, out bumpTop, out crossY);
 			
 			// The fall stops when it reaches the row already set in entityInfo.yIndex, which the
-			// group lowers before calling BeginFal.
+			// group lowers before calling BeginFall.
 			if (y < entityInfo.yIndex) {
 				y = entityInfo.yIndex;
 				isFall = false;
@@ -164,7 +164,7 @@ public class UIBox : MonoBehaviour {
 		UpdateUI ();
 	}
 
-	public void BeginFal ()
+	public void BeginFall ()
 	{
 		// A second call while already falling keeps the current fall.
 		if (isFall)

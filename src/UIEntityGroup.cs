@@ -61,13 +61,13 @@ public class UIEntityGroup : MonoBehaviour
 	/// </summary>
 	PropType RandomProp ()
 	{
-		int[,] radomData = new int[,] {
+		int[,] randomData = new int[,] {
 			{ 40, 1 },
 			{ 40, 2 },
 			{ 20, 3 },
 		};
 		
-		int ran = GameLogic.RandomOne (radomData);
+		int ran = GameLogic.RandomOne (randomData);
 		
 		switch (ran) {
 		case 1:
@@ -257,10 +257,10 @@ public class UIEntityGroup : MonoBehaviour
 					break;
 				
 				entityList [i] = null;
-				// Row index is lowered before BeginFal, which falls toward this row.
+				// Row index is lowered before BeginFall, which falls toward this row.
 				entityEntry.entityInfo.yIndex = i - 1;
 				entityList [i - 1] = entityEntry;
-				entityEntry.box.BeginFal ();
+				entityEntry.box.BeginFall ();
 			}
 		}
 	}

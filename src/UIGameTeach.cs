@@ -8,7 +8,7 @@ public class UIGameTeach : MonoBehaviour {
 	bool isMoving;
 	float endX;
 	float beginX;
-	bool isAlias = true;
+	bool isAligned = true;
 
 	void Start() {
 		UISceneManager smgr = UISceneManager.GetInstance();
@@ -38,7 +38,7 @@ public class UIGameTeach : MonoBehaviour {
 			return;
 		}
 
-		if(isAlias) {
+		if(isAligned) {
 			return;
 		}
 
@@ -53,7 +53,7 @@ public class UIGameTeach : MonoBehaviour {
 		panel.clipOffset = new Vector2(-x, 0);
 
 		if(x == endX) {
-			isAlias = true;
+			isAligned = true;
 			return;
 		}
 	}
@@ -62,7 +62,7 @@ public class UIGameTeach : MonoBehaviour {
 		this.gameObject.SetActive(true);
 		scrollView.ResetPosition();
 		isMoving = false;
-		isAlias = true;
+		isAligned = true;
 	}
 
 	public void HideTeach() {
@@ -91,6 +91,6 @@ public class UIGameTeach : MonoBehaviour {
 	void OnDragStart() {
 		beginX = panel.transform.localPosition.x;
 		isMoving = true;
-		isAlias = false;
+		isAligned = false;
 	}
 }

@@ -16,7 +16,7 @@ public class UIGameTimer : MonoBehaviour {
     int oldCountDown;
     int oldMinutes;
     int oldSeconds;
-    int oldTenths;
+    int oldHundredths;
     int rebuildSecond;
 
     float sandGlassAngle;
@@ -28,7 +28,7 @@ public class UIGameTimer : MonoBehaviour {
         // -1 matches no real value, so the first UpdateTimer writes every label.
         oldMinutes = -1;
         oldSeconds = -1;
-        oldTenths = -1;
+        oldHundredths = -1;
         rebuildSecond = -1;
 
         oldCountDown = Mathf.RoundToInt(GameLogic.rebuildCountDown);
@@ -80,8 +80,7 @@ public class UIGameTimer : MonoBehaviour {
 
         int m = (int)t / 60;
         int s = ((int)t) % 60;
-        // Despite the oldTenths name this is hundredths: 12.345 s gives 1234 % 100 = 34, shown as
-        // ".34".
+        // Hundredths: 12.345 s gives 1234 % 100 = 34, shown as ".34".
         int ts = (int)(t * 100) % 100;
 
         if (m != oldMinutes)
@@ -94,10 +93,10 @@ public class UIGameTimer : MonoBehaviour {
             oldSeconds = s;
             timerS.text = ":" + oldSeconds.ToString("d2");
         }
-        if (ts != oldTenths)
+        if (ts != oldHundredths)
         {
-            oldTenths = ts;
-            timerTS.text = "." + oldTenths.ToString("d2");
+            oldHundredths = ts;
+            timerTS.text = "." + oldHundredths.ToString("d2");
         }
 
         int rs = Mathf.RoundToInt(GameLogic.rebuildCountDown);

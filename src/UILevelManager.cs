@@ -40,7 +40,7 @@ public class UILevelManager : MonoBehaviour
 	float rebuildRise;
 	int bumpBoxX;
 	int bumpBoxY;
-	bool isfireGuide;
+	bool isFireGuide;
 	JumpFormula formula = new JumpFormula();
 	
 	void OnInitScene()
@@ -277,11 +277,11 @@ public class UILevelManager : MonoBehaviour
 			break;
 		case PlayerStatus.autoJump:
 			bool isPeak = false;
-			bool isFalling = false;
+			bool crossY = false;
 			switch (player.jumpStatus)
 			{
 			case JumpStatus.rise:
-				ly = formula.UpdateTime(dt, out isPeak, out isFalling);
+				ly = formula.UpdateTime(dt, out isPeak, out crossY);
 				SetPlayerXY(lx,ly);
 				if(isPeak)
 				{
@@ -298,7 +298,7 @@ public class UILevelManager : MonoBehaviour
 				}
 				break;
 			case JumpStatus.drop:
-				ly = formula.UpdateTime(dt, out isPeak, out isFalling);
+				ly = formula.UpdateTime(dt, out isPeak, out crossY);
 				SetPlayerXY(lx,ly);
 				break;
 			}
@@ -384,8 +384,8 @@ public class UILevelManager : MonoBehaviour
 		float lx = GetPlayerX();
 		float ly = GetPlayerY();
 		bool isPeak = false;
-		bool isFalling = false;
-		ly = formula.UpdateTime(dt, out isPeak, out isFalling);
+		bool crossY = false;
+		ly = formula.UpdateTime(dt, out isPeak, out crossY);
 		SetPlayerXY(lx,ly);
 	}
 	
@@ -676,7 +676,7 @@ public class UILevelManager : MonoBehaviour
 		}
 		else
 		{
-			isfireGuide = true;
+			isFireGuide = true;
 		}
 	}
 	
@@ -894,13 +894,13 @@ public class UILevelManager : MonoBehaviour
 		float lx = GetPlayerX();
 		float ly = GetPlayerY();
 		bool isPeak = false;
-		bool isFalling = false;
+		bool crossY = false;
 		
 		int sig = GetSig(player.startPoint.x,player.endPoint.x);
 		switch (player.jumpStatus)
 		{
 		case JumpStatus.rise:
-			ly = formula.UpdateTime(dt, out isPeak, out isFalling);
+			ly = formula.UpdateTime(dt, out isPeak, out crossY);
 			if(player.status == PlayerStatus.superJump)
 			{
 				SetPlayerXY(lx,ly);
@@ -927,7 +927,7 @@ public class UILevelManager : MonoBehaviour
 						player.body.transform.localEulerAngles = euler;
 					}
 					
-					if(CheckDoubleJump(isFalling))
+					if(CheckDoubleJump(crossY))
 						break;
 				}
 			}
@@ -935,19 +935,19 @@ public class UILevelManager : MonoBehaviour
 		case JumpStatus.drop:
 			if(player.status == PlayerStatus.superJump)
 			{
-				ly = formula.UpdateTime(dt, out isPeak, out isFalling);
+				ly = formula.UpdateTime(dt, out isPeak, out crossY);
 				SetPlayerXY(lx,ly);
 			}
 			else
 			{
-				ly = formula.UpdateTime(dt, out isPeak, out isFalling);
+				ly = formula.UpdateTime(dt, out isPeak, out crossY);
 				lx = UpdateX(dt, sig);
 				SetPlayerXY(lx,ly);
-				if(CheckDoubleJump(isFalling))
+				if(CheckDoubleJump(crossY))
 					break;
 				// Landing on a column with no box under it plays the struggle animation once per
 				// jump. isStruggled keeps it from being restarted every frame.
-				if(isFalling &&  lx == player.endPoint.x 
+				if(crossY &&  lx == player.endPoint.x 
 				   && !player.isDoubleJump && !player.isStruggled && GetTop(GetPlayerIndexX()) < 1)
 				{
 					player.isStruggled = true;
@@ -1060,11 +1060,11 @@ public class UILevelManager : MonoBehaviour
 			return;
 		}
 		
-		// A guide trigger hit in mid-air is held in isfireGuide until the player lands here, or
+		// A guide trigger hit in mid-air is held in isFireGuide until the player lands here, or
 		// until GamePlay starts.
-		if(isfireGuide)
+		if(isFireGuide)
 		{
-			isfireGuide = false;
+			isFireGuide = false;
 			ShowGuide();
 			return;
 		}
@@ -1352,9 +1352,9 @@ public class UILevelManager : MonoBehaviour
 		}
 		GameLogic.gameStatus = GameStatus.gamePlay;
 
-		if(isfireGuide)
+		if(isFireGuide)
 		{
-		    isfireGuide = false;
+		    isFireGuide = false;
 		    ShowGuide();
 		}
     }
@@ -1525,12 +1525,12 @@ public class UILevelManager : MonoBehaviour
 	int[] FillBuildList()
 	{
 		int[] counts = {1,2,3};
-		int[] notCountss = {1,2,3};
+		int[] notCounts = {1,2,3};
 		int[] list = new int[12];
 		int index = 0;
 		
 		GameLogic.Shuffle(counts);
-		GameLogic.Shuffle(notCountss);
+		GameLogic.Shuffle(notCounts);
 		for(int i=0;i<3;i++)
 		{
 			int c = counts[i];
@@ -1540,7 +1540,7 @@ public class UILevelManager : MonoBehaviour
 				index++;
 			}
 			
-			int n = notCountss[i];
+			int n = notCounts[i];
 			for(int j=0;j<n;j++)
 			{
 				list[index] = 0;

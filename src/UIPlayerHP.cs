@@ -77,13 +77,13 @@ public class UIPlayerHP : MonoBehaviour
 		}
 		else
 		{
-			int detail = (GameLogic.HP - oldHP) / 10;
-			if (detail == 0)
+			int step = (GameLogic.HP - oldHP) / 10;
+			if (step == 0)
 			{
-				detail = GameLogic.HP - oldHP;
+				step = GameLogic.HP - oldHP;
 			}
 			
-			oldHP += detail;
+			oldHP += step;
 		}
 		UpdateUI();
 	}

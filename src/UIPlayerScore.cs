@@ -30,23 +30,23 @@ public class UIPlayerScore : MonoBehaviour
 	
 	void Update ()
 	{
-		UpdateHP();
+		UpdateScore();
 	}
 	
-	private void UpdateHP()
+	private void UpdateScore()
 	{
 		if (oldScore == GameLogic.score)
 		{
 			return;
 		}
 		
-		int detail = (GameLogic.score - oldScore)/10;
-		if (detail == 0)
+		int step = (GameLogic.score - oldScore)/10;
+		if (step == 0)
 		{
-			detail = GameLogic.score - oldScore;
+			step = GameLogic.score - oldScore;
 		}
 		
-		oldScore += detail;
+		oldScore += step;
 		oldHiScore = GameData.hiScore;
 		if (oldScore > oldHiScore)
 		{

@@ -255,24 +255,24 @@ public class UIRankingList : MonoBehaviour {
     }
 
     void OnNetLoginAccountResult(object param) {
-        NPLoginAccountResult param0 = (NPLoginAccountResult)param;
+        NPLoginAccountResult result = (NPLoginAccountResult)param;
         GameClient client = GameClient.instance;
 
-        if (param0.isOK) {
+        if (result.isOK) {
             UITipBox tipBox = UISceneManager.instance.tipBox;
             tipBox.msg = "登录帐号成功，正在获取排行信息";
             tipBox.Show();
             client.SendGetRankingList();
         } else {
             UITipBox tipBox = UISceneManager.instance.tipBox;
-            tipBox.msg = param0.msg;
+            tipBox.msg = result.msg;
             tipBox.onAutoHide = HideRankingList;
             tipBox.Show(3);
         }
     }
 
     void OnNetSetShowNameResult(object param) {
-        NPSetShowNameResult param0 = (NPSetShowNameResult)param;
+        NPSetShowNameResult result = (NPSetShowNameResult)param;
     }
 
     void OnNetNewRankingList() {

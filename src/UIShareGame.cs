@@ -24,11 +24,11 @@ public class UIShareGame : MonoBehaviour {
     }
 
     public void ShowShareGame() {
-        string trname = name;
+        string objName = name;
         // ShareSDK sends its callbacks to the GameObject with this name, so it is set on each
         // showing.
-        ShareSDK.setCallbackObjectName(trname);
-        Debug.Log("set share callback object name : " + trname);
+        ShareSDK.setCallbackObjectName(objName);
+        Debug.Log("set share callback object name : " + objName);
 
         widgets.SetActive(true);
         uiOK.gameObject.SetActive(true);
