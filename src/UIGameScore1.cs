@@ -80,9 +80,9 @@ public class UIGameScore1 : MonoBehaviour
 		//提交记录
 		if (result.isOK) {
 			//已登录
-			int time = GameData.hiScoreList [(int)GameMode.challenge].data;
+			int hiScore = GameData.hiScoreList [(int)GameMode.challenge].data;
 			//发送记录
-			gc.SendChallengeComplete (time, 1234);
+			gc.SendChallengeComplete (hiScore, 1234);
 		}
 	}
 
