@@ -37,9 +37,9 @@ public class GameData
 	/// <summary>
 	/// Indexed by levelID; only 1 to 50 are loaded and saved.
 	/// </summary>
-	public static SecureInt[] levelHiScoreList = new SecureInt[51];
+	public static SecureInt[] levelHiScoreList = new SecureInt[GameLogic.levelCount + 1];
 	public static int unlockLevelID = 0;
-	public static SecureInt[] levelStar = new SecureInt[51];
+	public static SecureInt[] levelStar = new SecureInt[GameLogic.levelCount + 1];
 	public static LangType lang;
 
 	public static void Load()
@@ -56,7 +56,7 @@ public class GameData
 		{
 			hiScoreList[i].data = PlayerPrefs.GetInt("GameData.hiScore" + i, 0);
 		}
-		for (int i = 1; i <= 50; ++i)
+		for (int i = 1; i <= GameLogic.levelCount; ++i)
 		{
 			levelHiScoreList[i].data = PlayerPrefs.GetInt("GameData.levelHiScore" + i, 0);
 		}
@@ -71,7 +71,7 @@ public class GameData
 			challengeModeEnabled = false;
 		}
 		unlockLevelID = PlayerPrefs.GetInt("GameData.unlockLevelID", 0);
-		for (int i = 0; i <= 50; ++i)
+		for (int i = 0; i <= GameLogic.levelCount; ++i)
 		{
 			levelStar[i].data = PlayerPrefs.GetInt("GameData.levelStar" + i, 0);
 		}
@@ -84,7 +84,7 @@ public class GameData
 		{
 			PlayerPrefs.SetInt("GameData.hiScore" + i, hiScoreList[i].data);
 		}
-		for (int i = 1; i <= 50; ++i)
+		for (int i = 1; i <= GameLogic.levelCount; ++i)
 		{
 			PlayerPrefs.SetInt("GameData.levelHiScore" + i, levelHiScoreList[i].data);
 		}
@@ -92,7 +92,7 @@ public class GameData
 		PlayerPrefs.SetFloat("GameData.soundVolume", soundVolume);
 		PlayerPrefs.SetInt("GameData.challengeModeEnabled", challengeModeEnabled ? 1 : 0);
 		PlayerPrefs.SetInt("GameData.unlockLevelID", unlockLevelID);
-		for (int i = 0; i <= 50; ++i)
+		for (int i = 0; i <= GameLogic.levelCount; ++i)
 		{
 			PlayerPrefs.SetInt("GameData.levelStar" + i, levelStar[i].data);
 		}

@@ -114,7 +114,7 @@ public class LevelEditor : MonoBehaviour {
 
 	public void LoadLevel() {
 		int id;
-		if(!int.TryParse(levelID.value, out id) || id < 0 || id >= 50) {
+		if(!int.TryParse(levelID.value, out id) || id < 0 || id >= GameLogic.levelCount) {
 			return;
 		}
 

@@ -103,7 +103,7 @@ public class UIEntityGroup : MonoBehaviour
 	/// <summary>
 	/// Fixed rows per column; every yIndex passed to the create methods must be below this.
 	/// </summary>
-	const int maxCount = 10;
+	const int maxCount = GameLogic.vertEntityCount;
 
 	public int xIndex = 0;
 	UIEntityEntry[] entityList = new UIEntityEntry[maxCount];
@@ -144,7 +144,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.box:
 			GameObject boxInstance = (Instantiate (Resources.Load ("Play/Box")) as GameObject);
 			boxInstance.transform.parent = transform;
-			boxInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * 80);
+			boxInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
 			UIEntity ue = boxInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIBox box = boxInstance.GetComponent<UIBox> ();
@@ -156,7 +156,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.prop:
 			GameObject propInstance = (Instantiate (Resources.Load ("Play/Prop")) as GameObject);
 			propInstance.transform.parent = transform;
-			propInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * 80);
+			propInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
 			ue = propInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIProp prop = propInstance.GetComponent<UIProp> ();
@@ -168,7 +168,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.wall:
 			GameObject wallInstance = (Instantiate (Resources.Load ("Play/Wall")) as GameObject);
 			wallInstance.transform.parent = transform;
-			wallInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * 80);
+			wallInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
 			ue = wallInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIWall wallComp = wallInstance.GetComponent<UIWall> ();
@@ -180,7 +180,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.guide:
 			GameObject guideItemInstance = (Instantiate (Resources.Load ("Play/GuideItem")) as GameObject);
 			guideItemInstance.transform.parent = transform;
-			guideItemInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * 80);
+			guideItemInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
 			ue = guideItemInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIGuideItem guideItem = guideItemInstance.GetComponent<UIGuideItem> ();
@@ -331,7 +331,7 @@ public class UIEntityGroup : MonoBehaviour
 	{
 		GameObject entityInstance = (Instantiate (Resources.Load ("Play/Explode")) as GameObject);
 		entityInstance.transform.parent = transform;
-		entityInstance.transform.localPosition = new Vector3 (0, yIndex * 80);
+		entityInstance.transform.localPosition = new Vector3 (0, yIndex * GameLogic.cellHeight);
 	}
 
 	#endregion
@@ -395,7 +395,7 @@ public class UIEntityGroup : MonoBehaviour
 		if (!isRise)
 			return;
 		// Rise takes half a second: riseDis goes from 0 to 1, and the offset from -1 row to 0.
-		riseDis += 2 * dt;
+		riseDis += GameLogic.boxRiseSpeed * dt;
 		if (riseDis >= 1) {
 			riseDis = 1;
 			isRise = false;
@@ -403,7 +403,7 @@ public class UIEntityGroup : MonoBehaviour
 		float increaseY = GameLogic.LogicToPixelY (-1 + riseDis);
 
 		for (int i=riseBoxDown; i<=riseBoxUp; i++) {
-			SetEntityY (i, i * 80 + increaseY);
+			SetEntityY (i, i * GameLogic.cellHeight + increaseY);
 		}
 	}
 

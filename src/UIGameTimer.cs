@@ -135,7 +135,7 @@ public class UIGameTimer : MonoBehaviour {
 
             // The fill assumes a 30 second rebuild; values above 30 would overfill. At rs = 15,
             // top fill is 0.35 and bottom is 0.65.
-            float d = (float)rs / 30;
+            float d = rs / GameLogic.rebuildLevelTime;
 
             sandGlass2T.fillAmount = d * 0.7f;
             sandGlass2B.fillAmount = 0.7f - d * 0.7f + 0.3f;

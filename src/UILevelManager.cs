@@ -211,7 +211,7 @@ public class UILevelManager : MonoBehaviour
 			if(rebuildRise > 0)
 			{
 				rebuildRise = 0;
-				GameLogic.rebuildCountDown = 30f;
+				GameLogic.rebuildCountDown = GameLogic.rebuildLevelTime;
                 GameLogic.gameStatus = GameStatus.gamePlay;
 			}
 			for(int i=visibleLeft; i<=visibleRight; i++)
@@ -431,7 +431,7 @@ public class UILevelManager : MonoBehaviour
 		RewardProp(propType,other.transform.position + new Vector3(0,40,0));
 		if(GameLogic.gameStatus == GameStatus.gamePlay)
 		{
-			if(GameLogic.superPower.data >= 3)
+			if(GameLogic.superPower.data >= GameLogic.maxSuperPower)
 			{
 				BeginSuperJump();
 			}
@@ -455,7 +455,7 @@ public class UILevelManager : MonoBehaviour
 		
 		int effect = GameLogic.fruitEffect[(int)propType,0];
 		GameLogic.HP += effect;
-		gameText.ShowHP(player.transform.position + new Vector3(0,80,0),effect);
+		gameText.ShowHP(player.transform.position + new Vector3(0,GameLogic.cellHeight,0),effect);
 		
 		effect = GameLogic.fruitEffect[(int)propType,1];
 		GameLogic.score += effect;
@@ -596,7 +596,7 @@ public class UILevelManager : MonoBehaviour
 						{
 							RewardProp(propType,hitBox.transform.position + new Vector3(0,40,0));
 							
-							if(GameLogic.superPower.data >= 3)
+							if(GameLogic.superPower.data >= GameLogic.maxSuperPower)
 							{
 								BeginSuperJump();
 								return;
@@ -768,7 +768,7 @@ public class UILevelManager : MonoBehaviour
 		player.ShowBump(isUp);
 		player.trace.gameObject.SetActive(false);
 		player.isBump = true;
-		Invoke("OnBumpComplete",0.25f);
+		Invoke("OnBumpComplete",GameLogic.bumpStayTime);
 	}
 
     void FreeFall()
@@ -790,7 +790,7 @@ public class UILevelManager : MonoBehaviour
 			return;
 		}
 		
-		if(GameLogic.superPower.data >= 3)
+		if(GameLogic.superPower.data >= GameLogic.maxSuperPower)
 		{
 			SetPlayerXY(GetPlayerIndexX(), GetPlayerY());
 			BeginSuperJump();
@@ -824,11 +824,11 @@ public class UILevelManager : MonoBehaviour
 			return ox;
 		if(player.status == PlayerStatus.superJump)
 		{
-			ox += sig * dt * 8f;
+			ox += sig * dt * GameLogic.flySpeed;
 		}
 		else
 		{
-			ox += sig * dt * 4f;
+			ox += sig * dt * GameLogic.moveSpeed;
 		}
 		// Clamps any overshoot in one frame onto the target column exactly. Later checks compare
 		// lx == endPoint.x with exact equality, and those checks depend on this clamp.
@@ -1069,7 +1069,7 @@ public class UILevelManager : MonoBehaviour
 			return;
 		}
 		
-        if(GameLogic.superPower.data >= 3)
+        if(GameLogic.superPower.data >= GameLogic.maxSuperPower)
 		{
 			BeginSuperJump();
 			return;
@@ -1134,7 +1134,7 @@ public class UILevelManager : MonoBehaviour
         BeginJump();
 		int effect = 3000;
 		GameLogic.score += effect;
-		gameText.ShowScore(player.transform.position + new Vector3(0,80,0),effect);
+		gameText.ShowScore(player.transform.position + new Vector3(0,GameLogic.cellHeight,0),effect);
     }
 	
 	void TurnPlayer()
@@ -1201,7 +1201,7 @@ public class UILevelManager : MonoBehaviour
 				float ly = Mathf.Ceil(GetPlayerY());
 				// Peak is 4 to 6 units (Random.Range with ints excludes 3), raised to the player's
 				// current height rounded up so the arc never starts above its peak.
-				float peakTop = 4 + Random.Range(0,3);
+				float peakTop = GameLogic.superTop + Random.Range(0,3);
 				if(peakTop < ly)
 				{
 					peakTop = ly;
@@ -1269,7 +1269,7 @@ public class UILevelManager : MonoBehaviour
 	
 	float GetPlayerX()
 	{
-		return player.transform.localPosition.x / 80f;
+		return player.transform.localPosition.x / GameLogic.cellWidth;
 	}
 	
 	int GetPlayerIndexX()
@@ -1298,14 +1298,14 @@ public class UILevelManager : MonoBehaviour
 
     float GetPlayerY()
     {
-        return player.transform.localPosition.y / 80f;
+        return player.transform.localPosition.y / GameLogic.cellHeight;
     }
 
     void SetPlayerXY(float lx, float ly)
     {
 		Vector3 pos = player.transform.localPosition;
-		pos.x = lx * 80f;
-		pos.y = ly * 80f;
+		pos.x = lx * GameLogic.cellWidth;
+		pos.y = ly * GameLogic.cellHeight;
 		// z = -1 draws the player in front of the boxes, which sit at z 0.
 		pos.z = -1;
 		player.transform.localPosition = pos;
@@ -1477,7 +1477,7 @@ public class UILevelManager : MonoBehaviour
 		
 		GameObject obj = Instantiate(Resources.Load("Play/EntityGroup")) as GameObject;
         obj.transform.parent = entityRoot.transform;
-		obj.transform.localPosition = new Vector3(xIndex * 80,0);
+		obj.transform.localPosition = new Vector3(xIndex * GameLogic.cellWidth,0);
         UIEntityGroup group = obj.GetComponent<UIEntityGroup>();
         group.NewGroup(xIndex, egt);
         entityList[xIndex] = group;
@@ -1583,7 +1583,7 @@ public class UILevelManager : MonoBehaviour
 			DestroyEntityGroup(createRight);
 			GameObject obj = Instantiate(Resources.Load("Play/EntityGroup")) as GameObject;
             obj.transform.parent = entityRoot.transform;
-			obj.transform.localPosition = new Vector3(createRight * 80,0);
+			obj.transform.localPosition = new Vector3(createRight * GameLogic.cellWidth,0);
             UIEntityGroup group = obj.GetComponent<UIEntityGroup>();
             group.NewGroup(createRight, EntityGroupType.none,lc);
             entityList[createRight] = group;
@@ -1695,7 +1695,7 @@ public class UILevelManager : MonoBehaviour
 	{
 		// Visible window is the screen width in columns plus one spare column on each side. For an
 		// 800 pixel wide screen, width is 12, so columns from player-6 to player+6 are shown.
-		int width = Screen.width / 80 + 2;
+		int width = Screen.width / GameLogic.cellWidth + 2;
 		int playerIndexX = GetPlayerIndexX();
 		int offLeft = playerIndexX - width / 2;
 		int offRight = playerIndexX + width / 2;

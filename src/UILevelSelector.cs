@@ -19,7 +19,7 @@ public class UILevelSelector : MonoBehaviour
 		UISprite dot = dotGrid.transform.GetChild(0).GetComponent<UISprite>();
 		dotList.Add(dot);
 		
-		int dotCount = 50 / cellList.Count + 1;
+		int dotCount = GameLogic.levelCount / cellList.Count + 1;
 		for (int i = 1; i < dotCount; i++)
 		{
 			GameObject tmp = Instantiate(dot.gameObject) as GameObject;
@@ -43,7 +43,7 @@ public class UILevelSelector : MonoBehaviour
 		{
 			int id = i + levelID;
 			LevelCell cell = cellList[i];
-			if (id > 50)
+			if (id > GameLogic.levelCount)
 			{
 				cell.gameObject.SetActive(false);
 				continue;
@@ -91,7 +91,7 @@ public class UILevelSelector : MonoBehaviour
 	
 	public void RightPage()
 	{
-		int max = 50 / cellList.Count;
+		int max = GameLogic.levelCount / cellList.Count;
 		if (pageID >= max)
 		{
 			return;

@@ -133,9 +133,9 @@ public class UIPassLevel : MonoBehaviour
 	public void Show()
 	{
 		int next = GameLogic.levelID + 1;
-		if (next > 50)
+		if (next > GameLogic.levelCount)
 		{
-			next = 50;
+			next = GameLogic.levelCount;
 		}
 		if (next > GameData.unlockLevelID)
 		{

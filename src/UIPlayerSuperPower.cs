@@ -40,9 +40,9 @@ public class UIPlayerSuperPower : MonoBehaviour
 	{
 		oldSuperPower = GameLogic.superPower.data;
 		int spIndex = oldSuperPower;
-		if (spIndex > 3)
+		if (spIndex > GameLogic.maxSuperPower)
 		{
-			spIndex = 3;
+			spIndex = GameLogic.maxSuperPower;
 		}
 		sp.spriteName = "SuperPower" + spIndex;
 	}
@@ -53,7 +53,7 @@ public class UIPlayerSuperPower : MonoBehaviour
 		{
 			return;
 		}
-		if (GameLogic.superPower.data >= 3)
+		if (GameLogic.superPower.data >= GameLogic.maxSuperPower)
 		{
 			return;
 		}
@@ -70,9 +70,9 @@ public class UIPlayerSuperPower : MonoBehaviour
 		
 		GameLogic.HP -= exchangeRatio;
 		GameLogic.superPower.data ++;
-		playerHP.ShowChangeHP(-500);
+		playerHP.ShowChangeHP(-exchangeRatio);
 		
-		if (GameLogic.superPower.data >= 3)
+		if (GameLogic.superPower.data >= GameLogic.maxSuperPower)
 		{
 			levelManager.BeginSuperJump();
 		}
