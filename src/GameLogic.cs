@@ -324,8 +324,7 @@ public class GameLogic
 		{
 			return 0;
 		}		
-		int ret = rules[(int)man - 1, (int)box - 1];
-		return ret;
+		return rules[(int)man - 1, (int)box - 1];
 	}
 	
 	public static bool NextLevel()

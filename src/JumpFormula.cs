@@ -22,8 +22,7 @@ public class JumpFormula
 
 	public float GetFallHeight(float t)
 	{
-		float offset = g * t * t / 2;
-		return offset;
+		return g * t * t / 2;
 	}
 	
 	public float GetY()

@@ -262,8 +262,7 @@ public class NetClient
 
             // 包
             byte[] SendBuf = new byte[buf.Length + 4];
-            int len = 0;
-            len = buf.Length;
+            int len = buf.Length;
             byte[] lenB = new byte[4];
             BitConverter.GetBytes(len).CopyTo(lenB, 0);
             lenB.CopyTo(SendBuf, 0);
@@ -301,8 +300,7 @@ public class NetClient
 
             // 包
             byte[] SendBuf = new byte[buf.Length + 4];
-            int len = 0;
-            len = buf.Length;
+            int len = buf.Length;
             byte[] lenB = new byte[4];
             BitConverter.GetBytes(len).CopyTo(lenB, 0);
             lenB.CopyTo(SendBuf, 0);

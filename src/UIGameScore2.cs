@@ -29,13 +29,6 @@ public class UIGameScore2 : MonoBehaviour {
 	public void Show(int starCount)
     {
         gameObject.SetActive(true);
-        int levelID = GameLogic.levelID;
-        // This clamped value is not used below; the label reads GameLogic.levelID directly.
-        if (levelID < 0)
-        {
-            levelID = 0;
-        }
-
         if (GameLogic.isGuideLevel)
         {
             levelNum.gameObject.SetActive(false);

@@ -18,7 +18,7 @@ public class UIShowFPS : MonoBehaviour {
 		frame += 1;
 
 		if(time >= 1.0f) {
-			fps = (int)((float)frame / time);
+			fps = (int)(frame / time);
 			label.text = "FPS " + fps;
 			time = 0f;
 			frame = 0;
