@@ -144,7 +144,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.box:
 			GameObject boxInstance = (Instantiate (Resources.Load ("Play/Box")) as GameObject);
 			boxInstance.transform.parent = transform;
-			boxInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
+			boxInstance.transform.localPosition = new Vector3 (0, GameLogic.LogicToPixelY (entityInfo.yIndex));
 			UIEntity ue = boxInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIBox box = boxInstance.GetComponent<UIBox> ();
@@ -156,7 +156,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.prop:
 			GameObject propInstance = (Instantiate (Resources.Load ("Play/Prop")) as GameObject);
 			propInstance.transform.parent = transform;
-			propInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
+			propInstance.transform.localPosition = new Vector3 (0, GameLogic.LogicToPixelY (entityInfo.yIndex));
 			ue = propInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIProp prop = propInstance.GetComponent<UIProp> ();
@@ -168,7 +168,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.wall:
 			GameObject wallInstance = (Instantiate (Resources.Load ("Play/Wall")) as GameObject);
 			wallInstance.transform.parent = transform;
-			wallInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
+			wallInstance.transform.localPosition = new Vector3 (0, GameLogic.LogicToPixelY (entityInfo.yIndex));
 			ue = wallInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIWall wallComp = wallInstance.GetComponent<UIWall> ();
@@ -180,7 +180,7 @@ public class UIEntityGroup : MonoBehaviour
 		case EntityType.guide:
 			GameObject guideItemInstance = (Instantiate (Resources.Load ("Play/GuideItem")) as GameObject);
 			guideItemInstance.transform.parent = transform;
-			guideItemInstance.transform.localPosition = new Vector3 (0, entityInfo.yIndex * GameLogic.cellHeight);
+			guideItemInstance.transform.localPosition = new Vector3 (0, GameLogic.LogicToPixelY (entityInfo.yIndex));
 			ue = guideItemInstance.GetComponent<UIEntity> ();
 			ue.entityInfo = entityInfo;
 			UIGuideItem guideItem = guideItemInstance.GetComponent<UIGuideItem> ();
@@ -331,7 +331,7 @@ public class UIEntityGroup : MonoBehaviour
 	{
 		GameObject entityInstance = (Instantiate (Resources.Load ("Play/Explode")) as GameObject);
 		entityInstance.transform.parent = transform;
-		entityInstance.transform.localPosition = new Vector3 (0, yIndex * GameLogic.cellHeight);
+		entityInstance.transform.localPosition = new Vector3 (0, GameLogic.LogicToPixelY (yIndex));
 	}
 
 	#endregion
@@ -403,7 +403,7 @@ public class UIEntityGroup : MonoBehaviour
 		float increaseY = GameLogic.LogicToPixelY (-1 + riseDis);
 
 		for (int i=riseBoxDown; i<=riseBoxUp; i++) {
-			SetEntityY (i, i * GameLogic.cellHeight + increaseY);
+			SetEntityY (i, GameLogic.LogicToPixelY (i) + increaseY);
 		}
 	}
 

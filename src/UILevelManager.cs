@@ -1269,7 +1269,7 @@ public class UILevelManager : MonoBehaviour
 	
 	float GetPlayerX()
 	{
-		return player.transform.localPosition.x / GameLogic.cellWidth;
+		return GameLogic.PixelToLogicX(player.transform.localPosition.x);
 	}
 	
 	int GetPlayerIndexX()
@@ -1298,14 +1298,14 @@ public class UILevelManager : MonoBehaviour
 
     float GetPlayerY()
     {
-        return player.transform.localPosition.y / GameLogic.cellHeight;
+        return GameLogic.PixelToLogicY(player.transform.localPosition.y);
     }
 
     void SetPlayerXY(float lx, float ly)
     {
 		Vector3 pos = player.transform.localPosition;
-		pos.x = lx * GameLogic.cellWidth;
-		pos.y = ly * GameLogic.cellHeight;
+		pos.x = GameLogic.LogicToPixelX(lx);
+		pos.y = GameLogic.LogicToPixelY(ly);
 		// z = -1 draws the player in front of the boxes, which sit at z 0.
 		pos.z = -1;
 		player.transform.localPosition = pos;
@@ -1477,7 +1477,7 @@ public class UILevelManager : MonoBehaviour
 		
 		GameObject obj = Instantiate(Resources.Load("Play/EntityGroup")) as GameObject;
         obj.transform.parent = entityRoot.transform;
-		obj.transform.localPosition = new Vector3(xIndex * GameLogic.cellWidth,0);
+		obj.transform.localPosition = new Vector3(GameLogic.LogicToPixelX(xIndex),0);
         UIEntityGroup group = obj.GetComponent<UIEntityGroup>();
         group.NewGroup(xIndex, egt);
         entityList[xIndex] = group;
@@ -1583,7 +1583,7 @@ public class UILevelManager : MonoBehaviour
 			DestroyEntityGroup(createRight);
 			GameObject obj = Instantiate(Resources.Load("Play/EntityGroup")) as GameObject;
             obj.transform.parent = entityRoot.transform;
-			obj.transform.localPosition = new Vector3(createRight * GameLogic.cellWidth,0);
+			obj.transform.localPosition = new Vector3(GameLogic.LogicToPixelX(createRight),0);
             UIEntityGroup group = obj.GetComponent<UIEntityGroup>();
             group.NewGroup(createRight, EntityGroupType.none,lc);
             entityList[createRight] = group;
